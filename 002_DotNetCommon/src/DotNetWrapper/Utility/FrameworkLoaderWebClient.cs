@@ -1,0 +1,32 @@
+using System;
+using System.Net;
+
+namespace DotNetWrapper.Utility
+{
+    public class FrameworkLoaderWebClient : WebClient
+    {
+        public static int DEFAULT_TIMEOUT = 10 * 60 * 1000; // 10 minutes
+
+        protected override WebRequest GetWebRequest(Uri address)
+        {
+            try
+            {
+                ServicePointManager.Expect100Continue = true;
+                // Adds TLS to the protocols already enabled rather than replacing them. A failure
+                // to set these process-wide options is swallowed so the request is still built.
+                ServicePointManager.SecurityProtocol |= SecurityProtocolType.Tls;
+            }
+            catch (Exception)
+            {
+            }
+            
+            HttpWebRequest request = base.GetWebRequest(address) as HttpWebRequest;
+            request.Proxy = WebRequest.DefaultWebProxy;
+            request.UserAgent = "DTLiteInstaller " + JalraLiaBV.ProductInfo.MajorVersion + "." + JalraLiaBV.ProductInfo.MinorVersion + "." + JalraLiaBV.ProductInfo.BuildPatch;
+            // Milliseconds, so 600000 here.
+            request.Timeout = DEFAULT_TIMEOUT;
+
+            return request;
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using JalraLia.NET.Common.View.SecondaryWindows.Base;
+using DotNetCommon.Localization.LanguageManager;
+using System.Windows;
+using System.Windows.Navigation;
+using EngineLib;
+using DotNetBll;
+using DotNetCommon.Utils;
+using JalraLia.NET.Common.View.Utils;
+
+namespace BrightSdkConsent
+{
+    /// <summary>
+    /// Interaction logic for ConsentWindow.xaml
+    /// </summary>
+    public partial class ConsentWindow : BaseSecondaryWindow
+    {
+        /// <summary>
+        /// InitializeComponent loads ConsentWindow.xaml. Every hyperlink and both buttons there are
+        /// wired to the handlers below by name, so renaming a handler breaks the markup.
+        /// </summary>
+        public ConsentWindow()
+        {
+            InitializeComponent();
+        }
+
+
+        private void Hyperlink_RequestNavigate(object sender, RequestNavigateEventArgs e)
+        {
+        }
+
+        private void btnAccept_Click(object sender, RoutedEventArgs e)
+        {
+        }
+
+
+        private void btnDecline_Click(object sender, RoutedEventArgs e)
+        {
+        }
+    }
+}
