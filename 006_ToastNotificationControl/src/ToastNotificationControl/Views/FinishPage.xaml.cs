@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace ToastNotificationControl.Views
+{
+    public partial class FinishPage : UserControl
+    {
+        public FinishPage()
+        {
+            InitializeComponent();
+        }
+    }
+}
