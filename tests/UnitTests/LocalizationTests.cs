@@ -1,0 +1,77 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using JalraLia.NET.Common.Localization;
+using Xunit;
+
+namespace UnitTests
+{
+    public class LocalizationTests
+    {
+        [Theory]
+        [InlineData(526, "Are you sure you want to remove the selected items?")]
+        [InlineData(3542, "Mo,Tu,We,Th,Fr,Sa,Su")]
+        public void ReadsTextsOfIdsFromTheShippedLanguageFile(int id, string expected)
+        {
+            Assert.Equal(expected, DTLocalization.GetString(id));
+        }
+
+        [Fact]
+        public void ReadsKeysAndNamedIds()
+        {
+            Assert.Equal("Installing...", DTLocalization.GetString("Installing"));
+            Assert.Equal("Open", DTLocalization.GetString(DTStringID.Button_Open));
+            Assert.Equal("Do not show this message again", DTLocalization.GetString(Strings.StringId.UM_DO_NOT_REMIND_CB));
+        }
+
+        [Fact]
+        public void UnknownIdGivesEmptyText()
+        {
+            Assert.Equal(string.Empty, DTLocalization.GetString(999999));
+            Assert.Equal(string.Empty, new Localizable(0).ToString());
+        }
+
+        [Fact]
+        public void LanguageSwitchRaisesLanguageChangedAndRefreshesLocalizable()
+        {
+            var localizable = new Localizable(5085);
+            int raised = 0, refreshed = 0;
+            EventHandler handler = (s, e) => raised++;
+            TranslationManager.Instance.LanguageChanged += handler;
+            localizable.PropertyChanged += (s, e) => refreshed++;
+            try
+            {
+                var manager = LocalizationManager.Instance;
+                manager.SetActiveLanguage(manager.GetLanguage(0));
+                TranslationManager.InitLocalization(manager);
+            }
+            finally
+            {
+                TranslationManager.Instance.LanguageChanged -= handler;
+            }
+            Assert.Equal(1, raised);
+            Assert.Equal(1, refreshed);
+            Assert.Equal("Check all", localizable.ToString());
+            Assert.Equal("English", LocalizationManager.Instance.GetActiveLanguage().Name);
+            Assert.Equal(1033, LocalizationManager.Instance.GetActiveLanguage().LCID);
+        }
+
+        /// <summary>Every literal id and key the sources ask for is in the language file.</summary>
+        [Fact]
+        public void LanguageFileHoldsEveryIdTheSourcesAskFor()
+        {
+            var root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "DTClient.sln")))
+                root = Path.GetDirectoryName(root);
+            var pattern = new Regex(@"(?:DTLocalization\.GetString\(|new Localizable\(|TranslationId = )(?:(\d+)|""([^""]+)""|(?:DTStringID|Strings\.StringId)\.(\w+))");
+            var missing = Directory.GetFiles(root, "*.cs", SearchOption.AllDirectories)
+                .Where(f => Regex.IsMatch(f, @"[\\/]00\d_"))
+                .SelectMany(f => pattern.Matches(File.ReadAllText(f)).Cast<Match>())
+                .Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Success ? m.Groups[2].Value : m.Groups[3].Value)
+                .Where(key => key != "0" && LocalizationManager.Instance.GetString(key) == null)
+                .Distinct().ToList();
+            Assert.Empty(missing);
+        }
+    }
+}
