@@ -36,7 +36,7 @@ namespace DeviceManagement
 		[DllImport("setupapi.dll", SetLastError = true)]
 		static extern bool SetupDiSetSelectedDevice(nint DeviceInfoSet, ref SP_DEVINFO_DATA DeviceInfoData);
 
-		[DllImport("newdev.dll", CharSet = CharSet.Unicode, SetLastError = true)]
+		[DllImport("setupapi.dll", CharSet = CharSet.Unicode, SetLastError = true)]
 		static extern bool SetupUninstallOEMInf(string InfFileName, uint Flags, nint Reserved);
 
 

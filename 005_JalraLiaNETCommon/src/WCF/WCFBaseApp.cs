@@ -176,7 +176,7 @@ namespace JalraLia.NET.Common.WCF
 				serviceHost.Abort();
 
 				Tracer.TraceWrite("Disposing service");
-				serviceHost.Dispose();
+				((IDisposable)serviceHost).Dispose();
 				mutex.Close();
 			}
 

@@ -116,9 +116,9 @@ namespace JalraLia.NET.Common.Utils.Network
             {
                 Ping pingSender = new Ping();
                 pingSender.PingCompleted += new PingCompletedEventHandler(PingCompleted);
-                // The timeout here is 200 ms. The host string is passed as user state so
-                // PingCompleted knows which address replied.
-                pingSender.SendAsync(host, 200, host);
+                // The host string is passed as user state so PingCompleted knows which address
+                // replied.
+                pingSender.SendAsync(host, timeout, host);
                 // The list keeps each Ping referenced until PingCompleted removes it.
                 _pings.Add(pingSender); //so the objekt won't get deleted by the garbage collector
             }

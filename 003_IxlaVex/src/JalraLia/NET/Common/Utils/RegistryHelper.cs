@@ -80,6 +80,75 @@ namespace JalraLia.NET.Common.Utils
             Registry.SetValue(strRegKey + NameSpace, Name, Value);
         }
 
+        /// <summary>An empty string when the value is missing.</summary>
+        public static string GetString(string NameSpace, string Name)
+        {
+            return GetString(NameSpace, Name, string.Empty);
+        }
+
+        /// <summary>
+        /// When isGlobal is true the value is written to HKLM in the native view of the OS, as
+        /// GetString reads it; otherwise to HKCU.
+        /// </summary>
+        public static void SetString(string NameSpace, string Name, string Value, bool isGlobal)
+        {
+            if (!isGlobal)
+            {
+                SetString(NameSpace, Name, Value);
+                return;
+            }
+            CheckRegKeyIsInited();
+            using (var key = OpenGlobalKey(NameSpace))
+                key.SetValue(Name, Value, RegistryValueKind.String);
+        }
+
+        /// <summary>
+        /// When isGlobal is true the value is read from HKLM in the native view of the OS, with
+        /// the same conversion as the HKCU form.
+        /// </summary>
+        public static bool GetBool(string NameSpace, string Name, bool defValue, bool isGlobal)
+        {
+            if (!isGlobal)
+                return GetBool(NameSpace, Name, defValue);
+            CheckRegKeyIsInited();
+            using (var root = OpenGlobalRoot())
+            using (var key = root.OpenSubKey(strProgramKey + NameSpace, false))
+            {
+                var value = key?.GetValue(Name);
+                return value != null ? Convert.ToBoolean(value) : defValue;
+            }
+        }
+
+        /// <summary>
+        /// When isGlobal is true the DWORD is written to HKLM in the native view of the OS;
+        /// otherwise to HKCU.
+        /// </summary>
+        public static void SetValue(string NameSpace, string Name, int Value, bool isGlobal)
+        {
+            if (!isGlobal)
+            {
+                SetValue(NameSpace, Name, Value);
+                return;
+            }
+            CheckRegKeyIsInited();
+            using (var key = OpenGlobalKey(NameSpace))
+                key.SetValue(Name, Value, RegistryValueKind.DWord);
+        }
+
+        /// <summary>HKLM in the native view, as GetString opens it.</summary>
+        private static RegistryKey OpenGlobalRoot()
+        {
+            return RegistryKey.OpenBaseKey(RegistryHive.LocalMachine,
+                Environment.Is64BitOperatingSystem ? RegistryView.Registry64 : RegistryView.Registry32);
+        }
+
+        /// <summary>Opens the namespace under the program key in HKLM for writing, creating it when missing.</summary>
+        private static RegistryKey OpenGlobalKey(string NameSpace)
+        {
+            using (var root = OpenGlobalRoot())
+                return root.CreateSubKey(strProgramKey + NameSpace);
+        }
+
         public static bool GetBool(string NameSpace, string Name, bool defValue)
         {
             CheckRegKeyIsInited();
