@@ -51,7 +51,7 @@ namespace DotNetCommon.Utils
 
         /// <summary>
         /// The value stored by SetEncryptedString, decrypted with key; defValue when it is absent
-        /// or cannot be decrypted with this key.
+        /// or is not readable cipher text.
         /// </summary>
         public static string GetDecryptedString(string name, string nameSpace, string defValue, string key)
         {
