@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using DotNetCommon;
 using DotNetCommon.Utils;
+using DotNetCommon.Utils.FileTransfer;
+using JalraLiaBusServiceLib;
 using JalraLia.NET.Common.Utils;
 using Xunit;
 
@@ -134,6 +136,30 @@ namespace UnitTests
 
             RegistryHelper.SetString(ns, "ProxyEncryptedPassword", "not base64!");
             Assert.Equal("password", Settings.GetDecryptedString("ProxyEncryptedPassword", ns, "password", key));
+        }
+    
+        // A backup task's next start as the backup list shows it, from its last success on
+        // Monday 2026-12-07 10:00 UTC. days: bit 0 Monday ... bit 6 Sunday; times in UTC.
+        [Theory]
+        [InlineData(4, 9, 0UL, "2026-12-09 09:00")]     // Wednesdays at 09:00
+        [InlineData(1, 11, 0UL, "2026-12-07 11:00")]    // Mondays at 11:00: later the same day
+        [InlineData(1, 9, 0UL, "2026-12-14 09:00")]     // Mondays at 09:00: already past, next week
+        [InlineData(0, 9, 0UL, "2026-12-08 09:00")]     // every day at 09:00
+        [InlineData(0, 0, 5400000UL, "2026-12-07 11:30")] // every 90 minutes
+        [InlineData(0, 0, 0UL, null)]                   // no schedule
+        public void BackupTaskStartDate_FollowsTheSchedule(int days, int dailyAtHours, ulong every, string expectedUtc)
+        {
+            var lastSuccess = new DateTime(2026, 12, 7, 10, 0, 0, DateTimeKind.Utc);
+            var task = new TBackupTaskInfo
+            {
+                days = days,
+                dailyAt = dailyAtHours * 3600000,
+                every = every,
+                lastSuccTimeBackup = (ulong)(lastSuccess - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds
+            };
+            DateTime expected = expectedUtc == null ? DateTime.MinValue
+                : DateTime.SpecifyKind(DateTime.Parse(expectedUtc, System.Globalization.CultureInfo.InvariantCulture), DateTimeKind.Utc).ToLocalTime();
+            Assert.Equal(expected, FileTransferUtils.GetBackupTaskStartDate(task));
         }
     }
 }
