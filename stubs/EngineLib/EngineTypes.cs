@@ -1,5 +1,5 @@
 // Stand-in for the engine's COM type library (EngineLib): the interfaces, enums and structs the
-// client uses. The engine itself cannot be had here; Engine.cs is the plain class made in its place.
+// client uses. The engine itself cannot be had here; InMemoryEngine is the plain class made in its place.
 // File types are FileAssociation.SupportedFileType (the same members the engine's enum has).
 using System;
 using FileAssociation;

@@ -9,9 +9,10 @@ namespace JalraLiaBusServiceLib
     }
 
     /// <summary>
-    /// A device found on the network; Id is unique, Ip is what discovery was given.
+    /// A device found on the network as the service reports it; Id is unique, Ip is what
+    /// discovery was given. The client wraps it in DotNetCommon.Structs.NetworkDevice.
     /// </summary>
-    public struct NetworkDevice
+    public struct TNetworkDeviceInfo
     {
         public string Id;
         public string Name;
@@ -57,7 +58,7 @@ namespace JalraLiaBusServiceLib
     {
         EFTServiceStatus ServiceStatus { get; }
         int DeviceCount { get; }
-        NetworkDevice GetDevice(int index);
+        TNetworkDeviceInfo GetDevice(int index);
         void DiscoverDevice(string ip, int port);
         void RefreshDevices();
         void StartBrowse(string deviceId);

@@ -8,21 +8,21 @@ namespace JalraLiaBusServiceLib
 {
     public class NetworkDeviceManager : INetworkDeviceManager
     {
-        private readonly List<NetworkDevice> _devices = new List<NetworkDevice>();
+        private readonly List<TNetworkDeviceInfo> _devices = new List<TNetworkDeviceInfo>();
         private readonly HashSet<string> _browsing = new HashSet<string>();
         private readonly List<TBackupTaskInfo> _tasks = new List<TBackupTaskInfo>();
 
         public EFTServiceStatus ServiceStatus { get; set; } = EFTServiceStatus.efsStarted;
 
         /// <summary>Raised after a discovery adds or updates a device.</summary>
-        public event Action<NetworkDevice> DeviceFound;
+        public event Action<TNetworkDeviceInfo> DeviceFound;
 
         public int DeviceCount
         {
             get { lock (_devices) return _devices.Count; }
         }
 
-        public NetworkDevice GetDevice(int index)
+        public TNetworkDeviceInfo GetDevice(int index)
         {
             lock (_devices) return _devices[index];
         }
@@ -33,7 +33,7 @@ namespace JalraLiaBusServiceLib
         public void DiscoverDevice(string ip, int port)
         {
             CheckStarted();
-            var device = new NetworkDevice { Id = ip + ":" + port, Name = ip, Ip = ip, Port = port };
+            var device = new TNetworkDeviceInfo { Id = ip + ":" + port, Name = ip, Ip = ip, Port = port };
             lock (_devices)
             {
                 _devices.RemoveAll(d => d.Id == device.Id);
@@ -46,7 +46,7 @@ namespace JalraLiaBusServiceLib
         public void RefreshDevices()
         {
             CheckStarted();
-            NetworkDevice[] devices;
+            TNetworkDeviceInfo[] devices;
             lock (_devices) devices = _devices.ToArray();
             foreach (var device in devices)
                 DeviceFound?.Invoke(device);

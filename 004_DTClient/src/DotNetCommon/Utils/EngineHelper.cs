@@ -25,11 +25,11 @@ namespace DotNetCommon.Utils
         private static IEngine _daemonEngine;
 
         /// <summary>
-        /// The engine; the stand-in's Engine is created in place of the COM object on first use.
+        /// The engine; the stand-in InMemoryEngine is created in place of the COM object on first use.
         /// </summary>
         public static IEngine DaemonEngine
         {
-            get { return _daemonEngine ?? (_daemonEngine = new Engine()); }
+            get { return _daemonEngine ?? (_daemonEngine = new InMemoryEngine()); }
             set { _daemonEngine = value; }
         }
 

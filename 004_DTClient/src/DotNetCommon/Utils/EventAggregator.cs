@@ -1,6 +1,6 @@
 using System;
 using JalraLia.NET.Common.Utils;
-using JalraLiaBusServiceLib;
+using DotNetCommon.Structs;
 
 namespace DotNetCommon.Utils
 {

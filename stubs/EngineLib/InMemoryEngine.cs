@@ -11,7 +11,7 @@ using FileAssociation;
 
 namespace EngineLib
 {
-    public class Engine : IEngine
+    public class InMemoryEngine : IEngine
     {
         /// <summary>The licensed features the program asks about.</summary>
         public static readonly string[] FeatureIds = { "win-integration", "catch" };
