@@ -255,6 +255,9 @@ namespace EngineLib
 
         public void SetFileAssociation(SupportedFileType fileType, int enable)
         {
+            // The association opens files with the agent installed beside the program.
+            FileAssociationManager.SetInstallPath(AppDomain.CurrentDomain.BaseDirectory);
+            FileAssociationManager.SetFileDescriptionString("Disc image");
             FileAssociationManager.SwitchFileAssociation(fileType, enable != 0);
         }
     }
