@@ -1,11 +1,6 @@
 using JalraLia.NET.Common.View.SecondaryWindows.Base;
-using DotNetCommon.Localization.LanguageManager;
 using System.Windows;
 using System.Windows.Navigation;
-using EngineLib;
-using DotNetBll;
-using DotNetCommon.Utils;
-using JalraLia.NET.Common.View.Utils;
 
 namespace BrightSdkConsent
 {
