@@ -64,7 +64,7 @@ namespace UnitTests
             var root = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "DTClient.sln")))
                 root = Path.GetDirectoryName(root);
-            var pattern = new Regex(@"(?:DTLocalization\.GetString\(|new Localizable\(|TranslationId = )(?:(\d+)|""([^""]+)""|(?:DTStringID|Strings\.StringId)\.(\w+))");
+            var pattern = new Regex(@"(?:DTLocalization\.GetString\(|new Localizable\(|TranslationId = |ViewModelItem(?:WithDescription)?<[^>]+>\()(?:(\d+)|""([^""]+)""|(?:DTStringID|Strings\.StringId)\.(\w+))");
             var missing = Directory.GetFiles(root, "*.cs", SearchOption.AllDirectories)
                 .Where(f => Regex.IsMatch(f, @"[\\/]00\d_"))
                 .SelectMany(f => pattern.Matches(File.ReadAllText(f)).Cast<Match>())
