@@ -10,7 +10,6 @@ using JalraLia.NET.Common.AdminRightsFeatures;
 using JalraLia.NET.Common.Localization;
 using JalraLia.NET.Common.Utils;
 using JalraLia.NET.Common.Utils.Clases;
-using JalraLia.NET.Common.Utils.Extensions;
 using JalraLia.NET.Common.View.SecondaryWindows.DTMessageBox;
 
 namespace JalraLia.NET.Common.Logging
