@@ -57,6 +57,35 @@ namespace UnitTests
             Assert.Equal(1033, LocalizationManager.Instance.GetActiveLanguage().LCID);
         }
 
+        [Fact]
+        public void SwitchingLanguageReadsTheOtherFile()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "i4-languages-" + Guid.NewGuid());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "English.lng"),
+                    "[Language]\nName=English\nLCID=1033\n[Strings]\n; 5086=commented out\n5085=Check all\n6351=Line one\\nline two\n");
+                File.WriteAllText(Path.Combine(folder, "German.lng"),
+                    "[Language]\nName=German\nLCID=1031\n[Strings]\n5085=Alle markieren\n");
+                var manager = new LocalizationManager(folder);
+
+                Assert.Equal(2, manager.GetLanguagesCount());
+                Assert.Equal("English", manager.GetActiveLanguage().Name);
+                Assert.Equal("Line one\nline two", manager.GetString("6351"));
+                Assert.Null(manager.GetString("5086"));
+
+                manager.SetActiveLanguage(manager.GetLanguage(1));
+                Assert.Equal(1031, manager.GetActiveLanguage().LCID);
+                Assert.Equal("Alle markieren", manager.GetString("5085"));
+                Assert.Null(manager.GetString("6351"));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
         /// <summary>Every literal id and key the sources ask for is in the language file.</summary>
         [Fact]
         public void LanguageFileHoldsEveryIdTheSourcesAskFor()
