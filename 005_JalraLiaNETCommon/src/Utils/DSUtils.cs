@@ -1,4 +1,3 @@
-using JalraLia.NET.Common.PlatformSpecific;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -28,7 +27,6 @@ using System.Threading;
 using System.Globalization;
 using System.Reflection;
 using System.Threading.Tasks;
-using JalraLia.NET.Common.Utils.Security;
 
 namespace JalraLia.NET.Common.Utils
 {
@@ -405,7 +403,7 @@ namespace JalraLia.NET.Common.Utils
 
             //sample full path: "myfolder1/image1.jpg"
             HashSet<string> files = new HashSet<string>(Directory.GetFiles(folder));
-            for (int duplicateCounter = 1; duplicateCounter < 9999; duplicateCounter++)
+            for (int duplicateCounter = 0; duplicateCounter < 9999; duplicateCounter++)
             {
                 string newfileName = (duplicateCounter == 0) ? fileName : string.Format("{0} {1}{2}", fileNameWithoutExtension, duplicateCounter, extension);
                 string fullPath = Path.Combine(folder, newfileName);
@@ -432,7 +430,7 @@ namespace JalraLia.NET.Common.Utils
 
             //sample full path: "myfolder1/image1 (1).jpg"
             HashSet<string> files = new HashSet<string>(Directory.GetFiles(folder));
-            for (int duplicateCounter = 1; duplicateCounter < 9999; duplicateCounter++)
+            for (int duplicateCounter = 0; duplicateCounter < 9999; duplicateCounter++)
             {
                 string newfileName = (duplicateCounter == 0) ? fileName : string.Format("{0} ({1}){2}", fileNameWithoutExtension, duplicateCounter, extension);
                 string fullPath = Path.Combine(folder, newfileName);
@@ -799,7 +797,7 @@ namespace JalraLia.NET.Common.Utils
 
         public static DateTime MergeDateTime(DateTime startDate, DateTime startTime)
         {
-            return new DateTime(startDate.Year, startDate.Month, startDate.Day, startTime.Hour, startTime.Minute, startDate.Second);
+            return new DateTime(startDate.Year, startDate.Month, startDate.Day, startTime.Hour, startTime.Minute, startTime.Second);
         }
 
         #region Security Settings
