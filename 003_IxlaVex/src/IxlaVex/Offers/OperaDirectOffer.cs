@@ -7,7 +7,7 @@ using System.Windows.Controls;
 using System.Collections.Generic;
 using DotNetCommon.Utils;
 using IxlaVex.Classes;
-using IxlaVex.Localization;
+using JalraLia.NET.Common.Localization;
 using IxlaVex.Utils;
 using Microsoft.Win32;
 

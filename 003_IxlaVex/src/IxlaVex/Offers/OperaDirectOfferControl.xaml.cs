@@ -3,10 +3,11 @@ using System.Runtime.CompilerServices;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using JetBrains.Annotations;
 using DotNetCommon.Utils;
 using IxlaVex.Classes;
 using IxlaVex.Utils;
-using IxlaVex.Localization;
+using JalraLia.NET.Common.Localization;
 
 namespace IxlaVex.Offers
 {

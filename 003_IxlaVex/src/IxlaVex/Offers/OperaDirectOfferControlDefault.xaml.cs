@@ -2,9 +2,10 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
+using JetBrains.Annotations;
 using System.Windows.Media;
 using IxlaVex.Classes;
-using IxlaVex.Localization;
+using JalraLia.NET.Common.Localization;
 using IxlaVex.Utils;
 
 namespace IxlaVex.Offers

@@ -1,6 +1,5 @@
 using JalraLia.NET.Common;
-using IxlaVex.Localization;
-using InstallLib;
+using JalraLia.NET.Common.Localization;
 using System;
 using System.IO;
 using System.Runtime.InteropServices;

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Input;
 using JalraLia.NET.Common;
 using JalraLia.NET.Common.Utils;
+using JalraLia.NET.Common.Utils.Clases;
 using IxlaVex.Classes;
 using IxlaVex.Offers;
 using IxlaVex.Utils;
@@ -61,6 +62,10 @@ namespace IxlaVex.ViewModel.Pages
 				OnPropertyChanged("FinishText");
 			}
 		}
+
+		public string FinishText => IsRebootRequired
+			? "DAEMON Tools Lite has been installed. Restart the computer to finish setup."
+			: "DAEMON Tools Lite has been installed.";
 
 		public ICommand RunCommand
 		{

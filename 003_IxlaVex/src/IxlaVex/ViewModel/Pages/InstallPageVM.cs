@@ -1,6 +1,6 @@
 using System.Windows;
 using DotNetCommon.Utils;
-using IxlaVex.Localization;
+using JalraLia.NET.Common.Localization;
 using IxlaVex.Offers;
 using IxlaVex.Utils;
 using IxlaVex.ViewModel.Base;
@@ -105,7 +105,7 @@ namespace IxlaVex.ViewModel.Pages
  			// No install is attempted while the program's GUI cannot be closed.
  			if (!Helper.TryCloseGUI())
  			{
- 				GotoFirstPage();
+ 				Application.Current?.Dispatcher.Invoke(GotoFirstPage);
  				return;
  			}
 

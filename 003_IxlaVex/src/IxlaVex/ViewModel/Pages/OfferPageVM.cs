@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using IxlaVex.Localization;
+using JalraLia.NET.Common.Localization;
 using IxlaVex.Offers;
 using IxlaVex.Utils;
 using IxlaVex.ViewModel.Base;
@@ -125,7 +125,7 @@ namespace IxlaVex.ViewModel.Pages
 		}
 
 		/// <summary>
-		/// With no offer, go straight to install. The close button or a CloseApp result uses the
+		/// With no offer, go straight to install. The close button or a craExit result uses the
 		/// base cancel. If the decline is handled by the offer, it stays on screen; otherwise the
 		/// next offers are tried.
 		/// </summary>
@@ -139,7 +139,7 @@ namespace IxlaVex.ViewModel.Pages
 
 			var returnAction = OffersHelper.Instance.CurrentOffer.OnGuiCancel();
 
-			if (byCloseButton || returnAction == CancelReturnAction.CloseApp)
+			if (byCloseButton || returnAction == CancelReturnAction.craExit)
 			{
 				base.OnCancel(byCloseButton);
 				return;

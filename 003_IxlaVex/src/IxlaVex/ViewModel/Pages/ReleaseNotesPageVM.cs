@@ -1,5 +1,5 @@
 using DotNetCommon.Utils;
-using IxlaVex.Localization;
+using JalraLia.NET.Common.Localization;
 using IxlaVex.ViewModel.Base;
 using System.Collections.ObjectModel;
 using System.Linq;

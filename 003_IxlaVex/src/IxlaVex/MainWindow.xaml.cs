@@ -1,0 +1,28 @@
+using System.ComponentModel;
+using System.Windows;
+using IxlaVex.ViewModel;
+
+namespace IxlaVex
+{
+	/// <summary>
+	/// Shows InstallerWizard.Instance's current page with its buttons. The close button is the
+	/// page's cancel.
+	/// </summary>
+	public partial class MainWindow : Window
+	{
+		public MainWindow()
+		{
+			InitializeComponent();
+			DataContext = InstallerWizard.Instance;
+		}
+
+		protected override void OnClosing(CancelEventArgs e)
+		{
+			base.OnClosing(e);
+			if (App.IsExiting) return;
+
+			e.Cancel = true;
+			InstallerWizard.Instance.CurrentPage?.Model.OnCancel(true);
+		}
+	}
+}

@@ -1,0 +1,91 @@
+using System;
+using System.Net;
+using System.Text;
+using System.Threading;
+using IxlaVex.Utils;
+using JalraLia.NET.Common.Utils;
+
+namespace IxlaVex.Offers
+{
+    /// <summary>
+    /// Fetches the offers configuration in the background and posts offer events. Both addresses
+    /// are settings under "Installer" (OffersConfigUrl, OffersAnalyticsUrl).
+    /// </summary>
+    public class ConfigLoader
+    {
+        public const string DefaultConfigUrl = "https://product.example/offers/config";
+        public const string DefaultAnalyticsUrl = "https://product.example/offers/event";
+        private const int TimeoutMs = 10000;
+
+        private Thread _thread;
+
+        /// <summary>
+        /// Null until loaded, and when the configuration could not be had.
+        /// </summary>
+        public ConfigResponse ConfigInfo { get; private set; }
+
+        public void RequestConfig()
+        {
+            string url = RegistryHelper.GetString("Installer", "OffersConfigUrl", DefaultConfigUrl);
+            _thread = new Thread(() =>
+            {
+                try
+                {
+                    using (var client = new TimeoutWebClient())
+                    {
+                        ConfigInfo = (ConfigResponse)JsonSerializer.Deserialize(client.DownloadString(url), typeof(ConfigResponse));
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Tracer.TraceException(ex, "ConfigLoader.RequestConfig");
+                }
+            }) { IsBackground = true };
+            _thread.Start();
+        }
+
+        public void WaitConfigLoading()
+        {
+            _thread?.Join(TimeoutMs);
+        }
+
+        /// <summary>
+        /// Posted on a thread of its own that the program waits for at exit.
+        /// </summary>
+        public static void SendWshAnalytics(OfferAnalyticsData data)
+        {
+            string url = RegistryHelper.GetString("Installer", "OffersAnalyticsUrl", DefaultAnalyticsUrl);
+            string body = JsonSerializer.Serialize(data);
+            new Thread(() =>
+            {
+                try
+                {
+                    using (var client = new TimeoutWebClient())
+                    {
+                        client.Headers[HttpRequestHeader.ContentType] = "application/json";
+                        client.UploadString(url, body);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Tracer.TraceException(ex, "ConfigLoader.SendWshAnalytics");
+                }
+            }).Start();
+        }
+
+        private class TimeoutWebClient : WebClient
+        {
+            public TimeoutWebClient()
+            {
+                Encoding = Encoding.UTF8;
+            }
+
+            protected override WebRequest GetWebRequest(Uri address)
+            {
+                WebRequest request = base.GetWebRequest(address);
+                request.Timeout = TimeoutMs;
+                return request;
+            }
+        }
+    }
+}
