@@ -1,9 +1,9 @@
 using System;
-using System.IO;
 using System.Windows;
 using IxlaVex.Offers;
 using IxlaVex.Utils;
 using IxlaVex.ViewModel;
+using JalraLia.NET.Common.Localization;
 
 namespace IxlaVex
 {
@@ -21,7 +21,7 @@ namespace IxlaVex
 		private static bool _exiting;
 
 		/// <summary>
-		/// The native helpers sit beside the program, the language files in its "Lang" folder.
+		/// The native helpers sit beside the program, the language files in its languages folder.
 		/// "/D=folder" presets the install folder.
 		/// </summary>
 		[STAThread]
@@ -35,7 +35,13 @@ namespace IxlaVex
 					Installer.Instance.PresetInstallPath = arg.Substring(3);
 			}
 
-			SetupHlpLib.Init(folder, Path.Combine(folder, "Lang"));
+			// ConfigurePageVM's constructor already calls the setup helper, so setup stops without it.
+			if (!SetupHlpLib.Init(folder, LocalizationManager.DefaultLanguagesFolder))
+			{
+				MessageBox.Show("Setup cannot continue: setuphlp.dll could not be loaded from " + folder, "Setup", MessageBoxButton.OK, MessageBoxImage.Error);
+				return;
+			}
+
 			OffersHelper.Instance.InitOffersDlls(folder);
 			OffersHelper.Instance.LoadConfigSynchronously();
 

@@ -7,14 +7,17 @@ namespace IxlaVex.ViewModel.Base
     /// </summary>
     internal class WizardPageViewAndModel
     {
+        // Kept as object so that the wizard and its page models load where WPF is absent.
+        private readonly object _view;
+
         public WizardPageViewAndModel(FrameworkElement view, WizardPage model)
         {
-            View = view;
+            _view = view;
             Model = model;
-            View.DataContext = model;
+            view.DataContext = model;
         }
 
-        public FrameworkElement View { get; }
+        public FrameworkElement View => (FrameworkElement)_view;
 
         public WizardPage Model { get; }
     }

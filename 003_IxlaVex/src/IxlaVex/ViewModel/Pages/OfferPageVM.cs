@@ -91,7 +91,7 @@ namespace IxlaVex.ViewModel.Pages
 			{
 				if (InitAddsWindow(offerGrid)) return;
 
-				OffersHelper.Instance.CurrentOffer.DestroyAddsWindow(offerGrid);
+				OffersHelper.Instance.CurrentOffer?.DestroyAddsWindow(offerGrid);
 			}
 			while (OffersHelper.Instance.CreateNextOffer());
 
