@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using JalraLia.NET.Common.Utils;
-using Microsoft.Win32;
 
 namespace IxlaVex.Utils
 {
@@ -62,10 +61,7 @@ namespace IxlaVex.Utils
                     ReportProgress((i + 1) * 95 / files.Length);
                 }
 
-                using (RegistryKey key = OpenMachineRoot().CreateSubKey(RegistryHelper.strProgramKey))
-                {
-                    key.SetValue("Path", folder);
-                }
+                RegistryHelper.SetString("", "Path", folder, true);
 
                 if (SetupHlpLib.setupHlpLib != IntPtr.Zero)
                 {
@@ -133,12 +129,6 @@ namespace IxlaVex.Utils
             catch (Exception)
             {
             }
-        }
-
-        private static RegistryKey OpenMachineRoot()
-        {
-            // The same view that RegistryHelper.GetString reads "Path" from.
-            return RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, Environment.Is64BitOperatingSystem ? RegistryView.Registry64 : RegistryView.Registry32);
         }
     }
 }
