@@ -5,10 +5,6 @@ using Xunit;
 
 namespace UnitTests
 {
-    /// <summary>
-    /// Adding or removing list items goes through ThreadHelper's dispatcher, whose Dispatcher.Invoke(Action)
-    /// Mono's WindowsBase lacks, so these merges keep the same items.
-    /// </summary>
     public class ReflectionHelperTests
     {
         public class Item
@@ -32,15 +28,17 @@ namespace UnitTests
         public void MergesValuesAndTheItemsOfLists()
         {
             var item = new Item { Id = 1, Name = "old" };
-            var to = new Settings { Name = "old", Count = 1, Kept = "mine", Items = { item } };
-            var from = new Settings { Name = "new", Count = 2, Kept = "theirs", Items = { new Item { Id = 1, Name = "new" } } };
+            var to = new Settings { Name = "old", Count = 1, Kept = "mine", Items = { item, new Item { Id = 3 } } };
+            var added = new Item { Id = 2 };
+            var from = new Settings { Name = "new", Count = 2, Kept = "theirs", Items = { new Item { Id = 1, Name = "new" }, added } };
 
             ReflectionHelper.CompareAndChangeValues(to, from);
 
             Assert.Equal("new", to.Name);
             Assert.Equal(2, to.Count);
             Assert.Equal("mine", to.Kept);
-            Assert.Same(item, Assert.Single(to.Items));
+            Assert.Equal(new[] { item, added }, to.Items);
+            Assert.Same(item, to.Items[0]);
             Assert.Equal("new", item.Name);
         }
 

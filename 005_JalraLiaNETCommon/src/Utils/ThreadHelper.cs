@@ -16,7 +16,14 @@ namespace JalraLia.NET.Common.Utils
             Dispatcher dispatcher = GetMainDispatcher();
             if (dispatcher == null || dispatcher.CheckAccess())
                 action();
-            else if (wait)
+            else
+                Dispatch(dispatcher, action, wait);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static void Dispatch(Dispatcher dispatcher, Action action, bool wait)
+        {
+            if (wait)
                 dispatcher.Invoke(action);
             else
                 dispatcher.BeginInvoke(action);
@@ -29,7 +36,7 @@ namespace JalraLia.NET.Common.Utils
             {
                 return CurrentApplicationDispatcher();
             }
-            catch (System.IO.FileNotFoundException)
+            catch (Exception ex) when (ex is System.IO.FileNotFoundException || ex is TypeLoadException)
             {
                 return null;
             }
