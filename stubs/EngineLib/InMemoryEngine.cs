@@ -11,7 +11,7 @@ using FileAssociation;
 
 namespace EngineLib
 {
-    public class Engine : IEngine
+    public class InMemoryEngine : IEngine
     {
         /// <summary>The licensed features the program asks about.</summary>
         public static readonly string[] FeatureIds = { "win-integration", "catch" };
@@ -255,6 +255,9 @@ namespace EngineLib
 
         public void SetFileAssociation(SupportedFileType fileType, int enable)
         {
+            // The association opens files with the agent installed beside the program.
+            FileAssociationManager.SetInstallPath(AppDomain.CurrentDomain.BaseDirectory);
+            FileAssociationManager.SetFileDescriptionString("Disc image");
             FileAssociationManager.SwitchFileAssociation(fileType, enable != 0);
         }
     }
