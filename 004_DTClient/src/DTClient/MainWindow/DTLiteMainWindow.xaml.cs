@@ -14,7 +14,6 @@ using DotNetCommon.App;
 using DotNetCommon.License;
 using DotNetCommon.Utils;
 using DotNetCommon.ViewModel.Common;
-using DotNetCommon.Utils.APIHook;
 using DotNetCommon.ViewModel.Wizards.Base;
 using DTClient.MainWindow.Base;
 using DTClient.View.Controls;

@@ -1,13 +1,11 @@
 using DTClient.View;
 using DTClient.View.ImageCatalog;
 using DTClient.View.SecondaryWindows;
-using DTClient.View.Settings;
 using DTClient.View.WizardControls;
 using DTClient.ViewModel;
 using DTClient.ViewModel.ImageCatalog;
 using DTClient.ViewModel.ImageCatalog.Items;
 using DTClient.ViewModel.NetworkDeviceFiles;
-using DTLiteUltra;
 using DotNetCommon;
 using DotNetCommon.App;
 using DotNetCommon.Licensing;
@@ -18,11 +16,9 @@ using DotNetCommon.ViewModel.Wizards;
 using DotNetCommon.ViewModel.Wizards.Base;
 using DotNetCommon.ViewModel.Wizards.Pages;
 using DotNetCommon.ViewModel.Wizards.Pages.Base;
-using DSUpdater;
 using JalraLia.NET.Common.Localization;
 using JalraLia.NET.Common.Utils;
 using JalraLia.NET.Common.Utils.Clases;
-using JalraLia.NET.Common.Utils.EnvConstants;
 using JalraLia.NET.Common.Utils.ExtensionMethods;
 using JalraLia.NET.Common.View.SecondaryWindows.DTMessageBox;
 using JalraLiaBusServiceLib;
@@ -40,7 +36,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Window = System.Windows.Window;
 using Application = System.Windows.Application;
-using DTClient.View.Controls.DT10SideBar;
 
 namespace DTClient.MainWindow
 {
@@ -212,16 +207,16 @@ namespace DTClient.MainWindow
         }
         void ShowHelp(string param)
         {
-            // && binds tighter than ||, so any open wizard takes this branch and gets its own
-            // help, whatever param is.
-            if (IsWizardPanelShown && param != null && param == "global" || WizardHost.CurrentWizard != null)
+            // The wizard panel's "global" help goes to the open wizard's own help; with no wizard
+            // open it falls through to the help pages below.
+            if (IsWizardPanelShown && param != null && param == "global" && WizardHost.CurrentWizard != null)
             {
                 WizardHost.CurrentWizard.WizardHelpCommand.Execute(null);
                 return;
             }
 
-            // When the branch above is skipped CurrentWizard is null, so wizardType always stays
-            // "Sidebar" here.
+            // An open wizard whose help was not asked from the panel is named in the event;
+            // otherwise wizardType stays "Sidebar".
             string wizardType = "Sidebar";
             if (WizardHost.CurrentWizard != null)
             {

@@ -1,0 +1,21 @@
+using DTClient.ViewModel.ImageCatalog.Base;
+
+namespace DTClient.ViewModel.ImageCatalog
+{
+    /// <summary>
+    /// The image catalog screen's view model, one for the program.
+    /// </summary>
+    public class CatalogListViewModel : BaseCatalogVM
+    {
+        private static CatalogListViewModel _instance;
+
+        public static CatalogListViewModel Instance
+        {
+            get { return _instance ?? (_instance = new CatalogListViewModel()); }
+        }
+
+        private CatalogListViewModel()
+        {
+        }
+    }
+}

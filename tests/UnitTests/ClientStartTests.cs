@@ -1,0 +1,122 @@
+using System;
+using System.Linq;
+using System.Threading;
+using DotNetCommon.App;
+using DotNetCommon.License;
+using DotNetCommon.Utils;
+using EngineLib;
+using JalraLia.NET.Common.Utils;
+using Xunit;
+
+namespace UnitTests
+{
+    // The engine is process-wide: the tests that replace it run one at a time.
+    [Collection("Engine")]
+    public class ClientStartTests
+    {
+        // The licence gate the client start and its commands ask (catch, win-integration): the
+        // engine stand-in answers "not activated, no trial", so nothing passes and nothing can be
+        // tried, and a feature the answer does not list is refused the same way.
+        [Theory]
+        [InlineData("catch")]
+        [InlineData("win-integration")]
+        [InlineData("no-such-feature")]
+        public void LicenceGate_RefusesEveryFeatureOfTheEngineStandIn(string featureId)
+        {
+            var checker = new LicenseChecker();
+            int answers = 0;
+            checker.PreCheckActivationResult += result => answers++;
+
+            checker.CheckLicense(TCheckType.Regular);
+
+            Assert.Equal(1, answers);
+            Assert.False(checker.GetFeature(featureId).IsActivated);
+            Assert.False(checker.GetFeature(featureId).CanBeTrial);
+        }
+
+        // Only the first FeaturesCount states of the answer count; a trial counts as activated and
+        // a feature that is not activated can be tried while it has days left.
+        [Fact]
+        public void LicenceGate_ReadsTheFeatureStatesOfTheAnswer()
+        {
+            var previous = EngineHelper.DaemonEngine;
+            EngineHelper.DaemonEngine = new AnsweringEngine(
+                new TCheckingResultInfo
+                {
+                    FeaturesCount = 2,
+                    FeaturesStates = new[]
+                    {
+                        State("catch", FeatureLicenseStatus.flsTrial, 10),
+                        State("win-integration", FeatureLicenseStatus.flsNotActivated, 7),
+                        State("hidden", FeatureLicenseStatus.flsActivated, 0)
+                    }
+                });
+            try
+            {
+                var checker = new LicenseChecker();
+                checker.CheckLicense(TCheckType.Regular);
+
+                Assert.True(checker.GetFeature("catch").IsActivated);
+                Assert.False(checker.GetFeature("catch").CanBeTrial);
+                Assert.False(checker.GetFeature("win-integration").IsActivated);
+                Assert.True(checker.GetFeature("win-integration").CanBeTrial);
+                Assert.False(checker.GetFeature("hidden").IsActivated);
+                Assert.Equal(new[] { "catch", "win-integration" }, checker.GetFeatures().Select(f => f.Id).OrderBy(id => id));
+            }
+            finally
+            {
+                EngineHelper.DaemonEngine = previous;
+            }
+        }
+
+        // Trying a feature and checking for updates go to the licence library, the product's
+        // native part, which is absent here: nothing is activated, no update is reported, and the
+        // licence page still hears that the update check ended.
+        [Fact]
+        public void LicenceLibraryAbsent_TrialActivatesNothingAndNoUpdateIsReported()
+        {
+            var checker = new LicenseChecker();
+            checker.ActivateTrial("catch");
+            Assert.False(checker.GetFeature("catch").IsActivated);
+
+            using (var ended = new ManualResetEventSlim())
+            {
+                checker.PreEndCheckUpdate = ended.Set;
+                checker.CheckForUpdate();
+                Assert.True(ended.Wait(TimeSpan.FromSeconds(10)));
+            }
+            Assert.False(checker.IsUpdateAvailable);
+        }
+
+        // The admin operations run in this process; without the shell extension beside the
+        // program the registration fails and the recorded state stays as it was.
+        [Fact]
+        public void AdminOperations_ShellExtensionRegistrationFailsWithoutTheExtension()
+        {
+            RegistryHelper.SetValue("Config", "ShellExtensionsRegistered", false);
+            var decider = new AdminOperationsDecider();
+
+            Assert.False(decider.RegisterShellExtensions(true));
+            Assert.False(RegistryHelper.GetBool("Config", "ShellExtensionsRegistered", false));
+        }
+
+        private static TFeatureState State(string id, FeatureLicenseStatus status, int trialDays)
+        {
+            return new TFeatureState { pszFeatureId = id.Select(c => (ushort)c).ToArray(), licenseStatus = status, TrialDaysLeft = trialDays };
+        }
+
+        private class AnsweringEngine : IEngine
+        {
+            private readonly TCheckingResultInfo _answer;
+            public AnsweringEngine(TCheckingResultInfo answer) { _answer = answer; }
+            public event Action<string> ImageMountStateChanged;
+            public IImageCatalog GetImageCatalog() { return null; }
+            public ILanguageManager GetLanguageManager() { return null; }
+            public IFileAssociationManager GetFileAssociationManager() { return null; }
+            public void CheckActivation(TCheckType checkType, out TCheckingResultInfo result) { result = _answer; }
+            public void MountImage(string imagePath) { }
+            public void UnmountImage(string imagePath) { }
+            public bool IsImageMounted(string imagePath) { return false; }
+        }
+    }
+}
