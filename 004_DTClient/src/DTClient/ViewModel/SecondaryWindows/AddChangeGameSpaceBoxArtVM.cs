@@ -1,6 +1,5 @@
 using JalraLia.NET.Common.Utils.Clases;
 using JalraLia.NET.Common.View.SecondaryWindows.DTMessageBox;
-using JalraLia.NET.Common.ViewModel.Interface;
 using DotNetCommon.ViewModel.Base;
 using EngineLib;
 using DTClient.ViewModel.ImageCatalog.Items;
@@ -68,8 +67,9 @@ namespace DTClient.ViewModel.SecondaryWindows
                     }
                     ImagePath = dlg.FileName;
                     Bitmap bitmap = new Bitmap(ImagePath);
+                    // A JPEG stays JPEG; anything else is re-encoded as PNG.
                     var format = System.Drawing.Imaging.ImageFormat.Png;
-                    if (fi.Extension == "*.jpg")
+                    if (fi.Extension.ToLower() == ".jpg")
                     {
                         format = System.Drawing.Imaging.ImageFormat.Jpeg;
                     }
@@ -298,9 +298,7 @@ namespace DTClient.ViewModel.SecondaryWindows
             foreach (var s in _availableImagePositons)
                 s.PropertyChanged += OnImagePositionOptionPropertyChanged;
 
-            // This name differs from the property name AvailableImagePositons, so bindings to that
-            // property don't get this notification.
-            OnPropertyChanged("AvailableImagePositions");
+            OnPropertyChanged(nameof(AvailableImagePositons));
             (_availableImagePositons.FirstOrDefault(baType => baType.Value == pos) ?? _availableImagePositons.ElementAt(0)).IsSelected = true;
         }
 

@@ -5,12 +5,9 @@ using System.Diagnostics;
 using System.IO;
 using JalraLia.NET.Common.Localization;
 using DTClient.ViewModel.ImageCatalog.Base;
-using DotNetCommon.Base;
 using DotNetCommon.Utils;
-using JalraLia.NET.Common.Vars;
 using JalraLia.NET.Common.View.SecondaryWindows.DTMessageBox;
 using DTClient.ViewModel.ImageCatalog.Items;
-using DTClient.DTLiteVIL.Base;
 using DotNetCommon.ViewModel.Wizards.Base;
 using DTClient.MainWindow;
 

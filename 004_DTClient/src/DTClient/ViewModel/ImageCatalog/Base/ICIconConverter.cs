@@ -4,13 +4,10 @@ using System.Windows;
 using System.IO;
 using JalraLia.NET.Common.Localization;
 using DTClient.ViewModel.ImageCatalog.Base;
-using DotNetCommon.Base;
 using DotNetCommon.Utils;
-using JalraLia.NET.Common.Vars;
 using JalraLia.NET.Common.View.SecondaryWindows.DTMessageBox;
 using System.Windows.Media;
 using DTClient.ViewModel.ImageCatalog.Items;
-using DTClient.DTLiteVIL.Base;
 using DotNetCommon.ViewModel.Wizards.Base;
 
 namespace DTClient.ViewModel.ImageCatalog.Base

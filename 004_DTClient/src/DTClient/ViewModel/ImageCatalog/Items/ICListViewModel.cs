@@ -5,24 +5,16 @@ using System.Windows.Input;
 using JalraLia.NET.Common.Localization;
 using JalraLia.NET.Common.Utils;
 using JalraLia.NET.Common.Utils.Clases;
-using DTClient.Controls;
 using DTClient.Managers;
-using DTClient.Utils;
 using DTClient.ViewModel.ImageCatalog.Base;
-using DTClient.ViewModel.ImageCatalog.Factories;
 using DTClient.ViewModel.ImageCatalog.Items.Base;
-using DTLiteUltraBaseApp;
+using static DotNetCommon.BaseApp;
 using FileTransfer;
-using ListFilters;
-using ListFilters.Base;
-using Notifications;
 using DotNetCommon;
 using DotNetCommon.Utils;
 using System.Text;
 using System.ComponentModel;
 using System.Collections.Specialized;
-using ImageCatalogInFileHelper;
-using ICCore;
 using DotNetCommon.Utils.FileTransfer;
 
 namespace DTClient.ViewModel.ImageCatalog.Items

@@ -6,7 +6,6 @@ using JalraLiaBusServiceLib;
 using DotNetCommon.Utils;
 using DotNetCommon.Utils.FileTransfer;
 using DTClient.Themes;
-using DTClient.Utils;
 using DTClient.ViewModel.ImageCatalog.Items.Base;
 using FileTransfer;
 
