@@ -16,6 +16,10 @@ namespace DTClient.ViewModel.ImageCatalog
 
         private CatalogListViewModel()
         {
+            // Selecting a list or an item in the tree shows it; a mount change shows on its image.
+            ListViewModel.SelectedInTree += UpdateListView;
+            ItemModel.SelectedInTree += UpdateListView;
+            DotNetCommon.Utils.EngineHelper.DaemonEngine.ImageMountStateChanged += DTLiteUltraBaseApp.OnImageMountStateChanged;
         }
     }
 }

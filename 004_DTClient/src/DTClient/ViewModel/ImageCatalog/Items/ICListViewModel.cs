@@ -5,7 +5,6 @@ using System.Windows.Input;
 using JalraLia.NET.Common.Localization;
 using JalraLia.NET.Common.Utils;
 using JalraLia.NET.Common.Utils.Clases;
-using DTClient.Managers;
 using DTClient.ViewModel.ImageCatalog.Base;
 using DTClient.ViewModel.ImageCatalog.Items.Base;
 using static DotNetCommon.BaseApp;

@@ -1,7 +1,7 @@
 using DotNetCommon;
 using JalraLia.NET.Common.Utils.Clases;
 
-namespace DTClient.Managers
+namespace DotNetCommon.Utils
 {
     /// <summary>
     /// How the client's views are shown now: the image catalog list's view mode.
