@@ -5,6 +5,8 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows;
 using JalraLia.NET.Common.Utils;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using JalraLia.NET.Common.Utils.Tracing.LogmanTracing;
 using DotNetCommon.App;
 using DotNetCommon.Interfaces;
@@ -88,7 +90,7 @@ namespace DotNetCommon
             if (!createdNew)
             {
                 TraceWrite("Another instance is running; passing the command line to it: " + commandLineParam);
-                RegistryHelper.SetString("CommandLine", "CommandLineAddArg", commandLineAdditionalParam ?? "");
+                SaveCommandLineArguments();
                 PostMessage(new IntPtr(HWND_BROADCAST), BaseMainWindow.RestoreWindow, (int)commandLineParam, 0);
                 return;
             }
@@ -119,12 +121,14 @@ namespace DotNetCommon
         }
 
         /// <summary>
-        /// Reads "-action argument" pairs: -try, -edit, -burn, -convert, -create, -grab, -ram.
+        /// Reads "-action argument" pairs: -try, -edit, -burn, -convert, -create, -grab, -ram; -create
+        /// takes any number of paths.
         /// </summary>
         public static void ParseCommandLine(string[] args)
         {
             commandLineParam = CommandLineParam.none;
             commandLineAdditionalParam = "";
+            _commandLineArgs = args ?? new string[0];
             if (args == null || args.Length == 0)
                 return;
             switch (args[0].TrimStart('-', '/').ToLowerInvariant())
@@ -140,6 +144,24 @@ namespace DotNetCommon
             }
             if (args.Length > 1)
                 commandLineAdditionalParam = args[1];
+        }
+
+        private static string[] _commandLineArgs = new string[0];
+
+        /// <summary>
+        /// Leaves the action's argument where the main window reads it (CommandLine\CommandLineAddArg)
+        /// and, for createImage, every path after the action as the map "0", "1", ... that it reads
+        /// from CommandLine\PathsForImage.
+        /// </summary>
+        private static void SaveCommandLineArguments()
+        {
+            RegistryHelper.SetString("CommandLine", "CommandLineAddArg", commandLineAdditionalParam ?? "");
+            var paths = new JObject();
+            for (int i = 1; commandLineParam == CommandLineParam.createImage && i < _commandLineArgs.Length; i++)
+            {
+                paths[(i - 1).ToString()] = _commandLineArgs[i];
+            }
+            RegistryHelper.SetString("CommandLine", "PathsForImage", paths.ToString(Formatting.None));
         }
 
         /// <summary>
@@ -164,7 +186,7 @@ namespace DotNetCommon
             UseAgent();
             if (commandLineParam != CommandLineParam.none && m_MainWnd != null)
             {
-                RegistryHelper.SetString("CommandLine", "CommandLineAddArg", commandLineAdditionalParam ?? "");
+                SaveCommandLineArguments();
                 PostMessage(new System.Windows.Interop.WindowInteropHelper(m_MainWnd).Handle, BaseMainWindow.RestoreWindow, (int)commandLineParam, 0);
             }
         }

@@ -15,8 +15,8 @@ using DotNetCommon.Structs;
 namespace DTClient.ViewModel
 {
     /// <summary>
-    /// The network devices the bus service knows, read again every 30 seconds and after each
-    /// refresh; browsing one opens its files page.
+    /// The network devices the bus service knows, read again every 30 seconds and whenever the
+    /// service finds a device (an added device, a refresh); browsing one opens its files page.
     /// </summary>
     public class NetworkDevicesViewModel : NotifyPropertyChangedObject, IDisposable
     {
@@ -28,6 +28,7 @@ namespace DTClient.ViewModel
             Devices = new ObservableCollection<NetworkDevice>();
             _refreshTimer.Tick += (s, e) => Refresh();
             BaseDSServiceApp.ServiceStopped += () => ThreadHelper.ExecuteInMainDispatcher(Devices.Clear, false);
+            BaseDSServiceApp.DevicesChanged += () => ThreadHelper.ExecuteInMainDispatcher(Refresh, false);
             Refresh();
             DeviceRefreshTimerInit();
         }

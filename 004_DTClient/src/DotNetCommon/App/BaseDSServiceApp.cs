@@ -12,12 +12,27 @@ namespace DotNetCommon.App
         private static INetworkDeviceManager _networkDeviceManager;
 
         /// <summary>
-        /// The bus service's network device manager, created on first use.
+        /// The bus service's network device manager, created on first use. Each device it finds
+        /// (after a discovery or a refresh) is announced through DevicesChanged.
         /// </summary>
         public static INetworkDeviceManager networkDeviceManager
         {
-            get { return _networkDeviceManager ?? (_networkDeviceManager = new NetworkDeviceManager()); }
+            get
+            {
+                if (_networkDeviceManager == null)
+                {
+                    var manager = new NetworkDeviceManager();
+                    manager.DeviceFound += device => DevicesChanged?.Invoke();
+                    _networkDeviceManager = manager;
+                }
+                return _networkDeviceManager;
+            }
         }
+
+        /// <summary>
+        /// Raised, on the thread of the call that found it, when the service found a device.
+        /// </summary>
+        public static event Action DevicesChanged;
 
         /// <summary>
         /// Raised when a call to the bus service failed because it stopped.

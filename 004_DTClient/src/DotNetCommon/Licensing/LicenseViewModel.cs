@@ -30,6 +30,14 @@ namespace DotNetCommon.Licensing
             get { return BaseApp.IsUpdateAvailable(); }
         }
 
+        /// <summary>
+        /// What the licence server answered to the last update check, or why the check failed.
+        /// </summary>
+        public string UpdateCheckMessage
+        {
+            get { return BaseApp.m_License.UpdateCheckMessage; }
+        }
+
         public bool IsFeatureActivated(string featureGuid)
         {
             return BaseApp.IsFeatureActivated(featureGuid);
@@ -63,6 +71,7 @@ namespace DotNetCommon.Licensing
         {
             OnPropertyChanged("ProductVersion");
             OnPropertyChanged("IsUpdateAvailable");
+            OnPropertyChanged("UpdateCheckMessage");
         }
 
         public ICommand TryFeatureCommand
