@@ -65,13 +65,15 @@ namespace DotNetCommon.ViewModel.Wizards.Base
     /// <summary>The side bar's wizard catalogs (pages of wizard tiles).</summary>
     public enum WizardCatalogType
     {
+        // Indexes into DTLiteUltraWizardHost.WizardCatalogs: the order is that list's.
         MainPage,
         DrivesCatalog,
-        Disks2Image,
+        SettingsCatalog,
         ImageEditorCatalog,
         BurnCatalog,
         VHDCatalog,
         USBCatalog,
-        SettingsCatalog
+        // The catalog the window opens with at start-up: the home page.
+        Disks2Image = MainPage
     }
 }
