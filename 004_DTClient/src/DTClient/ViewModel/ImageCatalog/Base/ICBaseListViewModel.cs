@@ -3,11 +3,14 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
+using System.Windows;
 using System.Windows.Input;
 using DotNetCommon;
 using DotNetCommon.Utils;
 using DTClient.ViewModel.ImageCatalog.Items;
+using JalraLia.NET.Common.Localization;
 using JalraLia.NET.Common.Utils.Clases;
+using JalraLia.NET.Common.View.SecondaryWindows.DTMessageBox;
 using Microsoft.Win32;
 
 namespace DTClient.ViewModel.ImageCatalog.Base
@@ -32,6 +35,7 @@ namespace DTClient.ViewModel.ImageCatalog.Base
         private RelayCommand _renameCommand;
         private RelayCommand _removeOrphanedImagesCommand;
         private RelayCommand _backToParentCommand;
+        private RelayCommand _removeCommand;
         private RelayCommand _locateImageFileCommand;
         private RelayCommand _changeBoxArtCommand;
 
@@ -157,9 +161,33 @@ namespace DTClient.ViewModel.ImageCatalog.Base
             return ParentItemsModel != null && ParentItemsModel.Parent != null;
         }
 
+        /// <summary>
+        /// The catalog root is selected through this list, as in the tree.
+        /// </summary>
         private void BackToParent()
         {
-            ParentItemsModel.Parent.IsSelectedInTree = true;
+            if (ParentItemsModel.Parent.IsRoot)
+                IsSelectedInTree = true;
+            else
+                ParentItemsModel.Parent.IsSelectedInTree = true;
+        }
+
+        public ICommand RemoveCommand
+        {
+            get { return _removeCommand ?? (_removeCommand = new RelayCommand(Remove, () => SelectedItems.Count > 0)); }
+        }
+
+        /// <summary>
+        /// Removes the selected entries from the catalog after asking.
+        /// </summary>
+        private void Remove()
+        {
+            if (DTMessageBox.Show(DTLocalization.GetString(526), MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
+                return;
+            var items = SelectedItems.ToList();
+            DeSelectAll();
+            foreach (var item in items)
+                item.Remove();
         }
 
         public ICommand LocateImageFileCommand
@@ -243,6 +271,7 @@ namespace DTClient.ViewModel.ImageCatalog.Base
                 OnPropertyChanged(name);
             CommandManager.InvalidateRequerySuggested();
             _renameCommand?.FireCanExecuteChanged();
+            _removeCommand?.FireCanExecuteChanged();
             _locateImageFileCommand?.FireCanExecuteChanged();
             _changeBoxArtCommand?.FireCanExecuteChanged();
         }

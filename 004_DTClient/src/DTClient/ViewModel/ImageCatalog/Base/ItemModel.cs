@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using System.Windows.Media;
 using DotNetCommon.Utils;
 using JalraLia.NET.Common.Utils.Clases;
 
@@ -15,7 +14,7 @@ namespace DTClient.ViewModel.ImageCatalog.Base
         public ItemType itemType;
 
         private string _name;
-        private ImageSource _icon;
+        private object _icon;
         private bool _isExpanded;
         private bool _isSelectedInTree;
         private bool _isSelectedInList;
@@ -66,7 +65,10 @@ namespace DTClient.ViewModel.ImageCatalog.Base
             get { return Name; }
         }
 
-        public ImageSource Icon
+        /// <summary>
+        /// The item's own picture (an ImageSource), or null for the icon of its kind.
+        /// </summary>
+        public object Icon
         {
             get { return _icon; }
             set

@@ -29,7 +29,6 @@ namespace DTClient.ViewModel.ImageCatalog.Items
         private readonly ITreeItems _items;
         private bool _isMounted;
         private bool _isOrphaned;
-        private Stretch _iconStretch = Stretch.Uniform;
 
         private ICItem(ITreeItem treeItem, ITreeItems items, ICItem parent)
         {
@@ -105,12 +104,7 @@ namespace DTClient.ViewModel.ImageCatalog.Items
         /// </summary>
         public Stretch IconStretch
         {
-            get { return _iconStretch; }
-            private set
-            {
-                _iconStretch = value;
-                OnPropertyChanged("IconStretch");
-            }
+            get { return GetStretchByPosition(ImageInfo?.BoxArtPosition ?? BoxArtImagePosition.posFit); }
         }
 
         private ITreeItems ParentItems
@@ -306,7 +300,7 @@ namespace DTClient.ViewModel.ImageCatalog.Items
             var vm = new AddChangeGameSpaceBoxArtVM();
             vm.Title = Name;
             vm.ImagePath = info.BoxArtPath ?? info.Path;
-            vm.IconMedium = Icon;
+            vm.IconMedium = Icon as ImageSource;
             vm.CreateAvailableImageSources(info.BoxArtSource);
             vm.CreateAvailableImagePositions(info.BoxArtPosition);
 
@@ -331,18 +325,21 @@ namespace DTClient.ViewModel.ImageCatalog.Items
         /// </summary>
         private void UpdateBoxArt(IImageInfo info)
         {
-            IconStretch = GetStretchByPosition(info.BoxArtPosition);
-            if (info.BoxArtSource != BoxArtImageSource.typeCustom || !File.Exists(info.BoxArtPath))
-            {
+            OnPropertyChanged("IconStretch");
+            if (info.BoxArtSource == BoxArtImageSource.typeCustom && File.Exists(info.BoxArtPath))
+                LoadBoxArt(info.BoxArtPath);
+            else
                 Icon = null;
-                return;
-            }
+        }
+
+        private void LoadBoxArt(string path)
+        {
             try
             {
                 var image = new BitmapImage();
                 image.BeginInit();
                 image.CacheOption = BitmapCacheOption.OnLoad;
-                image.UriSource = new Uri(info.BoxArtPath);
+                image.UriSource = new Uri(path);
                 image.EndInit();
                 Icon = image;
             }
