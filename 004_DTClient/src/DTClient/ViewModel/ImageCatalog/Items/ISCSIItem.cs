@@ -97,15 +97,18 @@ namespace DTClient.ViewModel.ImageCatalog.Items
         }
 
         /// <summary>
-        /// The root reads the servers from the registry again.
+        /// The root reads the servers from the registry again; when they are the ones it lists, it
+        /// keeps its items (and so the server chosen in the list).
         /// </summary>
         public override void Refresh()
         {
             if (!IsRoot)
                 return;
+            string servers = RegistryHelper.GetString(REG_NAMESPACE, REG_SERVERS, "");
+            if (servers == ServersEntry())
+                return;
             Children.Clear();
             ListChildren.Clear();
-            string servers = RegistryHelper.GetString(REG_NAMESPACE, REG_SERVERS, "");
             foreach (string entry in servers.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 int colon = entry.LastIndexOf(':');
@@ -117,7 +120,12 @@ namespace DTClient.ViewModel.ImageCatalog.Items
 
         private void Save()
         {
-            RegistryHelper.SetString(REG_NAMESPACE, REG_SERVERS, string.Join(";", Children.OfType<ISCSIItem>().Select(s => s.Name + ":" + s.Port)));
+            RegistryHelper.SetString(REG_NAMESPACE, REG_SERVERS, ServersEntry());
+        }
+
+        private string ServersEntry()
+        {
+            return string.Join(";", Children.OfType<ISCSIItem>().Select(s => s.Name + ":" + s.Port));
         }
     }
 }
