@@ -15,13 +15,19 @@ namespace JalraLia.NET.Common.Utils.Clases
             _canExecute = canExecute;
         }
 
-        public event EventHandler CanExecuteChanged;
+        /// <summary>Raised when WPF re-queries its commands, and by FireCanExecuteChanged.</summary>
+        public event EventHandler CanExecuteChanged
+        {
+            add { _canExecuteChanged += value; CommandManager.RequerySuggested += value; }
+            remove { _canExecuteChanged -= value; CommandManager.RequerySuggested -= value; }
+        }
+        private EventHandler _canExecuteChanged;
 
         public bool CanExecute(object parameter) => _canExecute?.Invoke() ?? true;
 
         public void Execute(object parameter) => _execute();
 
-        public void FireCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+        public void FireCanExecuteChanged() => _canExecuteChanged?.Invoke(this, EventArgs.Empty);
     }
 
     /// <summary>A command that hands its parameter to the action and to the condition.</summary>
@@ -36,13 +42,19 @@ namespace JalraLia.NET.Common.Utils.Clases
             _canExecute = canExecute;
         }
 
-        public event EventHandler CanExecuteChanged;
+        /// <summary>Raised when WPF re-queries its commands, and by FireCanExecuteChanged.</summary>
+        public event EventHandler CanExecuteChanged
+        {
+            add { _canExecuteChanged += value; CommandManager.RequerySuggested += value; }
+            remove { _canExecuteChanged -= value; CommandManager.RequerySuggested -= value; }
+        }
+        private EventHandler _canExecuteChanged;
 
         public bool CanExecute(object parameter) => _canExecute?.Invoke(Cast(parameter)) ?? true;
 
         public void Execute(object parameter) => _execute(Cast(parameter));
 
-        public void FireCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+        public void FireCanExecuteChanged() => _canExecuteChanged?.Invoke(this, EventArgs.Empty);
 
         private static T Cast(object parameter) => parameter is T value ? value : default(T);
     }

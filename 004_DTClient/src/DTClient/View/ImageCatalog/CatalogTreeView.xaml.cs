@@ -1,11 +1,7 @@
-using System;
-using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using DTClient.ViewModel.ImageCatalog.Base;
-using JalraLia.NET.Common.Utils.Clases;
 
 namespace DTClient.View.ImageCatalog
 {
@@ -18,20 +14,6 @@ namespace DTClient.View.ImageCatalog
         public CatalogTreeView()
         {
             InitializeComponent();
-            // The catalog's commands do not announce when they become available, so the buttons
-            // ask again after each selection and after each command.
-            ItemModel.SelectedInTree += item => RequeryCommands();
-            ListViewModel.SelectedInTree += list => RequeryCommands();
-            CommandsPanel.AddHandler(ButtonBase.ClickEvent, new RoutedEventHandler((s, e) => RequeryCommands()), true);
-        }
-
-        private void RequeryCommands()
-        {
-            Dispatcher.BeginInvoke(new Action(() =>
-            {
-                foreach (var button in CommandsPanel.Children.OfType<Button>())
-                    (button.Command as RelayCommand)?.FireCanExecuteChanged();
-            }));
         }
 
         private void CatalogTree_PreviewKeyDown(object sender, KeyEventArgs e)
