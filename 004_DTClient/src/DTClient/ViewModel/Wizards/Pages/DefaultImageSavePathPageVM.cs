@@ -4,7 +4,6 @@ using System.Windows.Input;
 using JalraLia.NET.Common.Localization;
 using JalraLia.NET.Common.Utils.Clases;
 using JalraLia.NET.Common.View.SecondaryWindows.DTMessageBox;
-using DTClient.View.Wizards.ViewModelLinker;
 
 namespace DTClient.ViewModel.Wizards.Pages
 {
@@ -24,6 +23,7 @@ namespace DTClient.ViewModel.Wizards.Pages
         private string _vhdPathOld;
         private string _tcPathOld;
         private string _virtualBurnerPathOld;
+        private RelayCommand<DotNetCommon.BaseApp.CustomFolder> _browseFolder;
         #endregion
 
         #region Constructors

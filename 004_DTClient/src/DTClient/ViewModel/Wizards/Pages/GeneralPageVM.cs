@@ -8,10 +8,6 @@ using JalraLia.NET.Common.Utils;
 using JalraLia.NET.Common.Utils.Clases;
 using JalraLia.NET.Common.View.SecondaryWindows.DTMessageBox;
 using DTClient.Themes;
-using DTClient.View.Controls.DT10SideBar;
-using DTClient.View.Wizards.ViewModelLinker.Base;
-using DTClient.View.Wizards.ViewModelLinker;
-using DTClient.Windows;
 
 namespace DTClient.ViewModel.Wizards.Pages
 {

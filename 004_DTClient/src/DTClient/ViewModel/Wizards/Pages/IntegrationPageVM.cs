@@ -18,13 +18,9 @@ using JalraLiaBusServiceLib;
 using System;
 using System.Runtime.InteropServices;
 using UacHelper;
-using DTClient.ViewModel.Wizards.Pages.UacWindows;
-using DTClient.Utils;
 using DotNetCommon.ViewModel;
 using System.Windows.Controls;
-using DTClient.View.DTWindows;
 using DotNetCommon.App;
-using JalraLia.NET.Common.UniStorage;
 
 namespace DTClient.ViewModel.Wizards.Pages
 {
@@ -79,6 +75,9 @@ namespace DTClient.ViewModel.Wizards.Pages
         private bool _catchShellExtensionEnabled;
 
         private RelayCommand _selectUnselectAllCommand;
+
+        private BindingList<ImageExtensionBase> _imageExtensions;
+        private BindingList<ImageExtensionBase> _imageExtensionsOld;
 
         #endregion
 

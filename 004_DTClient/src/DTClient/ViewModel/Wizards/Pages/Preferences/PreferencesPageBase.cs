@@ -1,4 +1,3 @@
-using JalraLia.NET.Common.ViewModel.Interface;
 using DotNetCommon.Utils;
 using DotNetCommon.ViewModel.Wizards.Pages.Base;
 using DTClient.MainWindow;
