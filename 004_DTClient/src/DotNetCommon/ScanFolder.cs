@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
@@ -82,6 +83,45 @@ namespace DotNetCommon
                         Add(folder);
                 }
             }
+        }
+
+        /// <summary>
+        /// The files in scanFolders (the list's folders as Scan this PC starts) whose names end in
+        /// one of extensions (given without the dot, any case), each once. Subfolders are searched
+        /// when includeSubFolders is set, system folders only when includeSystemFolders is; folders
+        /// that cannot be read are skipped.
+        /// </summary>
+        public static List<string> FindImages(IEnumerable<ScanFolder> scanFolders, ICollection<string> extensions, bool includeSubFolders, bool includeSystemFolders)
+        {
+            var found = new List<string>();
+            var visited = new HashSet<ScanFolder>();
+            var folders = new Stack<ScanFolder>(scanFolders);
+            while (folders.Count > 0)
+            {
+                ScanFolder folder = folders.Pop();
+                if (!visited.Add(folder) || (!includeSystemFolders && folder.IsSystem))
+                    continue;
+                try
+                {
+                    found.AddRange(Directory.EnumerateFiles(folder.Path)
+                        .Where(file => extensions.Any(ext => file.EndsWith("." + ext, StringComparison.OrdinalIgnoreCase))));
+                    if (!includeSubFolders)
+                        continue;
+                    // Links are not followed, so a link back to a parent cannot loop.
+                    foreach (var subFolder in new DirectoryInfo(folder.Path).EnumerateDirectories())
+                    {
+                        if ((subFolder.Attributes & FileAttributes.ReparsePoint) == 0)
+                            folders.Push(new ScanFolder(subFolder.FullName, false));
+                    }
+                }
+                catch (UnauthorizedAccessException)
+                {
+                }
+                catch (IOException)
+                {
+                }
+            }
+            return found.Distinct(StringComparer.OrdinalIgnoreCase).ToList();
         }
     }
 }

@@ -1,7 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Windows.Controls;
 using DotNetCommon.Utils;
 using DotNetCommon.ViewModel.Wizards.Base;
+using DTClient.View.Wizards.Pages;
+using DTClient.ViewModel.Wizards;
+using DTClient.ViewModel.Wizards.Pages;
+using DTClient.ViewModel.Wizards.Pages.Preferences;
 
 namespace DTClient.ViewFactories
 {
@@ -23,6 +28,34 @@ namespace DTClient.ViewFactories
         /// </summary>
         private void RegisterWizards()
         {
+            Register(ProjectType.etsGeneral, () => CreatePreferencesWizard(ProjectType.etsGeneral, new GeneralPage(), wizard => new GeneralPageVM(wizard)));
+            Register(ProjectType.etsIntegration, () => CreatePreferencesWizard(ProjectType.etsIntegration, new IntegrationPage(), wizard => new IntegrationPageVM(wizard)));
+            Register(ProjectType.etgConnectivityPrefs, () => CreatePreferencesWizard(ProjectType.etgConnectivityPrefs, new ProxyPage(), wizard => new ProxyPageVM(wizard)));
+            Register(ProjectType.etsConfirmations, () => CreatePreferencesWizard(ProjectType.etsConfirmations, new ConfirmationsPage(), wizard => new ConfirmationsPageVM(wizard)));
+            Register(ProjectType.etsCustomisedFolderPreferenced, () => CreatePreferencesWizard(ProjectType.etsCustomisedFolderPreferenced, new DefaultImageSavePathPage(), wizard => new DefaultImageSavePathPageVM(wizard)));
+            Register(ProjectType.ImageCatalogAddItem, () =>
+            {
+                var wizard = new ScanThisPCWizard();
+                wizard.AddPage(new ScanThisPCPage(), new ScanThisPCVM(wizard));
+                return wizard;
+            });
+            // The pages of these wizards are not part of this code: the host gives them their
+            // image, backup task or writable image.
+            Register(ProjectType.AdvancedMount, () => new AdvancedMountWizard(ProjectType.AdvancedMount));
+            Register(ProjectType.WinExplorerMount, () => new AdvancedMountWizard(ProjectType.WinExplorerMount));
+            Register(ProjectType.NewBackup, () => new BackupWizard(ProjectType.NewBackup));
+            Register(ProjectType.EditBackup, () => new BackupWizard(ProjectType.EditBackup));
+            Register(ProjectType.VirtualWritableROM, () => new WritebleROMWizard());
+        }
+
+        /// <summary>
+        /// A preferences wizard of one page, whose Next button applies the page.
+        /// </summary>
+        private static DTWizardBase CreatePreferencesWizard(ProjectType wizardType, UserControl view, Func<DTWizardBase, PreferencesPageBase> createPage)
+        {
+            var wizard = new PreferencesPageWizard(wizardType, page => ((PreferencesPageBase)page).Apply());
+            wizard.AddPage(view, createPage(wizard));
+            return wizard;
         }
 
         protected void Register(ProjectType wizardType, Func<DTWizardBase> builder)
