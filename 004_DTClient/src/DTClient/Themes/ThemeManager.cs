@@ -130,9 +130,12 @@ namespace DTClient.Themes
             if (dict == null)
                 return;
 
-            // The first load adds a slot; later themes replace that same slot.
+            // The first load adds a slot; later themes replace that same slot. The images the
+            // windows look up by key come with the first load.
             if (_resourceIndex == -1)
             {
+                Application.Current.Resources.MergedDictionaries.Add((ResourceDictionary)Application.LoadComponent(
+                    new Uri("/JalraLia.NET.Common;component/View/Resources/Icons.xaml", UriKind.Relative)));
                 Application.Current.Resources.MergedDictionaries.Add(dict);
                 _resourceIndex = Application.Current.Resources.MergedDictionaries.Count - 1;
             }
