@@ -18,6 +18,15 @@ namespace DTClient.ViewFactories
     {
         private readonly Dictionary<ProjectType, Func<DTWizardBase>> _builders = new Dictionary<ProjectType, Func<DTWizardBase>>();
 
+        // Wizards whose pages are not part of this code: the host creates them for the image,
+        // backup task or writable image it gives them, but no tile offers them (a tile shows the
+        // wizard's first page).
+        private readonly HashSet<ProjectType> _withoutPages = new HashSet<ProjectType>
+        {
+            ProjectType.AdvancedMount, ProjectType.WinExplorerMount, ProjectType.NewBackup, ProjectType.EditBackup,
+            ProjectType.VirtualWritableROM
+        };
+
         public DTLiteUltraWizardViewFactory()
         {
             RegisterWizards();
@@ -39,8 +48,6 @@ namespace DTClient.ViewFactories
                 wizard.AddPage(new ScanThisPCPage(), new ScanThisPCVM(wizard));
                 return wizard;
             });
-            // The pages of these wizards are not part of this code: the host gives them their
-            // image, backup task or writable image.
             Register(ProjectType.AdvancedMount, () => new AdvancedMountWizard(ProjectType.AdvancedMount));
             Register(ProjectType.WinExplorerMount, () => new AdvancedMountWizard(ProjectType.WinExplorerMount));
             Register(ProjectType.NewBackup, () => new BackupWizard(ProjectType.NewBackup));
@@ -63,9 +70,12 @@ namespace DTClient.ViewFactories
             _builders[wizardType] = builder;
         }
 
+        /// <summary>
+        /// True when this program has a wizard of wizardType with its pages, so a tile can offer it.
+        /// </summary>
         public bool CanCreateWizard(ProjectType wizardType)
         {
-            return _builders.ContainsKey(wizardType);
+            return _builders.ContainsKey(wizardType) && !_withoutPages.Contains(wizardType);
         }
 
         public DTWizardBase CreateWizard(ProjectType wizardType)
