@@ -18,15 +18,6 @@ namespace DTClient.ViewFactories
     {
         private readonly Dictionary<ProjectType, Func<DTWizardBase>> _builders = new Dictionary<ProjectType, Func<DTWizardBase>>();
 
-        // Wizards whose pages are not part of this code: the host creates them for the image,
-        // backup task or writable image it gives them, but no tile offers them (a tile shows the
-        // wizard's first page).
-        private readonly HashSet<ProjectType> _withoutPages = new HashSet<ProjectType>
-        {
-            ProjectType.AdvancedMount, ProjectType.WinExplorerMount, ProjectType.NewBackup, ProjectType.EditBackup,
-            ProjectType.VirtualWritableROM
-        };
-
         public DTLiteUltraWizardViewFactory()
         {
             RegisterWizards();
@@ -48,11 +39,37 @@ namespace DTClient.ViewFactories
                 wizard.AddPage(new ScanThisPCPage(), new ScanThisPCVM(wizard));
                 return wizard;
             });
-            Register(ProjectType.AdvancedMount, () => new AdvancedMountWizard(ProjectType.AdvancedMount));
-            Register(ProjectType.WinExplorerMount, () => new AdvancedMountWizard(ProjectType.WinExplorerMount));
-            Register(ProjectType.NewBackup, () => new BackupWizard(ProjectType.NewBackup));
-            Register(ProjectType.EditBackup, () => new BackupWizard(ProjectType.EditBackup));
-            Register(ProjectType.VirtualWritableROM, () => new WritebleROMWizard());
+            Register(ProjectType.AdvancedMount, () => CreateMountWizard(ProjectType.AdvancedMount));
+            Register(ProjectType.WinExplorerMount, () => CreateMountWizard(ProjectType.WinExplorerMount));
+            Register(ProjectType.NewBackup, () => CreateBackupWizard(ProjectType.NewBackup));
+            Register(ProjectType.EditBackup, () => CreateBackupWizard(ProjectType.EditBackup));
+            Register(ProjectType.WritableROM, () => CreateWritableRomWizard(ProjectType.WritableROM));
+            Register(ProjectType.VirtualWritableROM, () => CreateWritableRomWizard(ProjectType.VirtualWritableROM));
+        }
+
+        private static DTWizardBase CreateMountWizard(ProjectType wizardType)
+        {
+            var wizard = new AdvancedMountWizard(wizardType);
+            wizard.AddPage(new AdvancedMountPage(), new AdvancedMountPageVM(wizard));
+            return wizard;
+        }
+
+        /// <summary>
+        /// Page 0 the task, page 1 its schedule.
+        /// </summary>
+        private static DTWizardBase CreateBackupWizard(ProjectType wizardType)
+        {
+            var wizard = new BackupWizard(wizardType);
+            wizard.AddPage(new BackupTaskPage(), new BackupTaskPageVM(wizard));
+            wizard.AddPage(new BackupSchedulePage(), new BackupSchedulePageVM(wizard));
+            return wizard;
+        }
+
+        private static DTWizardBase CreateWritableRomWizard(ProjectType wizardType)
+        {
+            var wizard = new WritebleROMWizard(wizardType);
+            wizard.AddPage(new WritableRomPage(), new WritableRomPageVM(wizard));
+            return wizard;
         }
 
         /// <summary>
@@ -71,11 +88,11 @@ namespace DTClient.ViewFactories
         }
 
         /// <summary>
-        /// True when this program has a wizard of wizardType with its pages, so a tile can offer it.
+        /// True when this program has a wizard of wizardType, so a tile can offer it.
         /// </summary>
         public bool CanCreateWizard(ProjectType wizardType)
         {
-            return _builders.ContainsKey(wizardType) && !_withoutPages.Contains(wizardType);
+            return _builders.ContainsKey(wizardType);
         }
 
         public DTWizardBase CreateWizard(ProjectType wizardType)

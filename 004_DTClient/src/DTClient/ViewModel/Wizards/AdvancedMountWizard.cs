@@ -1,10 +1,13 @@
+using System.Runtime.InteropServices;
+using DotNetCommon.Utils;
 using DotNetCommon.ViewModel.Wizards.Base;
 
 namespace DTClient.ViewModel.Wizards
 {
     /// <summary>
-    /// The mount wizard (AdvancedMount, and WinExplorerMount for hard disk images): the image it
-    /// mounts is given before it is shown.
+    /// The mount wizard (AdvancedMount, and WinExplorerMount for hard disk images): its page shows
+    /// the image, given before it is shown or browsed for there, and Next mounts it through the
+    /// engine.
     /// </summary>
     public class AdvancedMountWizard : DTWizardBase
     {
@@ -23,6 +26,24 @@ namespace DTClient.ViewModel.Wizards
         {
             _imagePath = imagePath;
             OnPropertyChanged("ImagePath");
+        }
+
+        /// <summary>
+        /// Mounts the image; the new state comes back through the engine's ImageMountStateChanged.
+        /// An image the engine cannot mount keeps the page, with the error under it.
+        /// </summary>
+        protected override bool OnNext(WizardPageViewAndModel page)
+        {
+            try
+            {
+                EngineHelper.DaemonEngine.MountImage(ImagePath);
+            }
+            catch (COMException)
+            {
+                page.Model.ErrorText.TranslationId = 4910;
+                return false;
+            }
+            return true;
         }
     }
 }

@@ -1,26 +1,39 @@
+using System.Runtime.InteropServices;
+using DotNetCommon.App;
 using DotNetCommon.ViewModel.Wizards.Base;
+using DTClient.MainWindow;
+using DTClient.ViewModel.ImageCatalog;
 using DTClient.ViewModel.ImageCatalog.Items;
+using DTClient.ViewModel.Wizards.Pages;
 using DotNetCommon.Structs;
 
 namespace DTClient.ViewModel.Wizards
 {
     /// <summary>
     /// The backup task wizard (NewBackup, EditBackup): a new task for a network device, or an
-    /// existing local or network task to edit.
+    /// existing local or network task to edit. Page 0 is the task, page 1 its schedule, whose Next
+    /// saves the task record through the bus service and shows the backup task list.
     /// </summary>
     public class BackupWizard : DTWizardBase
     {
         public BackupWizard(ProjectType wizardType) : base(wizardType)
         {
+            BackupTask = new BackupTaskRecord();
         }
 
         public NetworkDevice? NetworkDevice { get; private set; }
         public BackupItem BackupItem { get; private set; }
         public NetworkBackupItem NetworkBackupItem { get; private set; }
 
+        /// <summary>
+        /// The task the pages edit.
+        /// </summary>
+        public BackupTaskRecord BackupTask { get; private set; }
+
         public void SetNetworkDevice(NetworkDevice device)
         {
             NetworkDevice = device;
+            BackupTask.SetDevice(device);
             OnPropertyChanged("NetworkDevice");
         }
 
@@ -28,6 +41,7 @@ namespace DTClient.ViewModel.Wizards
         {
             BackupItem = backupItem;
             NetworkBackupItem = null;
+            BackupTask = BackupTaskRecord.FromItem(backupItem);
             OnPropertyChanged("BackupItem");
         }
 
@@ -40,8 +54,31 @@ namespace DTClient.ViewModel.Wizards
                 return false;
             NetworkBackupItem = backupItem;
             BackupItem = null;
+            BackupTask = BackupTaskRecord.FromItem(backupItem);
             OnPropertyChanged("NetworkBackupItem");
             return true;
+        }
+
+        /// <summary>
+        /// The last page saves the task; the backup task list then reads the records again and is
+        /// shown, which closes this wizard. A stopped service keeps the page.
+        /// </summary>
+        protected override bool OnNext(WizardPageViewAndModel page)
+        {
+            if (Pages.IndexOf(page) < Pages.Count - 1)
+                return true;
+            try
+            {
+                BaseDSServiceApp.networkDeviceManager.SetBackupTask(BackupTask.ToTask());
+            }
+            catch (COMException)
+            {
+                BaseDSServiceApp.OnServiceStopped();
+                return false;
+            }
+            CatalogListViewModel.Instance.backupCatalog.rootItem.Refresh();
+            DTLiteUltraMainWindowVM.Instance.ShowBackupTasks();
+            return false;
         }
     }
 }

@@ -7,6 +7,7 @@ using System.Windows.Threading;
 using DotNetCommon.App;
 using DTClient.MainWindow;
 using DTClient.ViewModel.ImageCatalog.Base;
+using DTClient.ViewModel.ImageCatalog.Items.Base;
 using JalraLia.NET.Common.Localization;
 using JalraLia.NET.Common.Utils.Clases;
 using JalraLia.NET.Common.View.SecondaryWindows.DTMessageBox;
@@ -24,6 +25,7 @@ namespace DTClient.ViewModel.ImageCatalog.Items
 
         private readonly DispatcherTimer _refreshTimer;
         private RelayCommand _newTaskCommand;
+        private RelayCommand<BaseBackupItem> _editTaskCommand;
         private RelayCommand _enableAllTasksCommand;
         private RelayCommand _disableAllTasksCommand;
         private RelayCommand _removeAllTasksCommand;
@@ -63,6 +65,19 @@ namespace DTClient.ViewModel.ImageCatalog.Items
         private void NewTask()
         {
             ((DTLiteUltraMainWindowVM)DTLiteUltraBaseApp.m_MainWnd.DataContext).HomeHost.Model.CreateBackupWizard(rootItem.ListChildren);
+        }
+
+        /// <summary>
+        /// Opens the backup task wizard on a row's task.
+        /// </summary>
+        public ICommand EditTaskCommand
+        {
+            get
+            {
+                return _editTaskCommand ?? (_editTaskCommand = new RelayCommand<BaseBackupItem>(item =>
+                    ((DTLiteUltraMainWindowVM)DTLiteUltraBaseApp.m_MainWnd.DataContext).HomeHost.Model.CreateBackupWizard(rootItem.ListChildren, item),
+                    item => item != null));
+            }
         }
 
         private void SetAllTasksEnabled(bool enabled)
