@@ -75,8 +75,7 @@ namespace DTClient.ViewModel.ImageCatalog.Items
             get
             {
                 return _editTaskCommand ?? (_editTaskCommand = new RelayCommand<BaseBackupItem>(item =>
-                    ((DTLiteUltraMainWindowVM)DTLiteUltraBaseApp.m_MainWnd.DataContext).HomeHost.Model.CreateBackupWizard(rootItem.ListChildren, item),
-                    item => item != null));
+                    ((DTLiteUltraMainWindowVM)DTLiteUltraBaseApp.m_MainWnd.DataContext).HomeHost.Model.CreateBackupWizard(rootItem.ListChildren, item)));
             }
         }
 

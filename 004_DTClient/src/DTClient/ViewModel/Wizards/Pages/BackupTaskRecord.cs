@@ -91,7 +91,7 @@ namespace DTClient.ViewModel.Wizards.Pages
             set { _sourcesText = value; OnPropertyChanged(); }
         }
 
-        public List<string> Sources
+        private List<string> Sources
         {
             get
             {
