@@ -1,4 +1,3 @@
-using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using DTClient.ViewModel.ImageCatalog.Base;
@@ -30,36 +29,6 @@ namespace DTClient.View.ImageCatalog
             {
                 catalog.SelectNext();
                 e.Handled = true;
-            }
-        }
-
-        private void NameBox_LostFocus(object sender, RoutedEventArgs e)
-        {
-            ((ItemModel)((FrameworkElement)sender).DataContext).IsEditingInTree = false;
-        }
-
-        private void NameBox_KeyDown(object sender, KeyEventArgs e)
-        {
-            if (e.Key == Key.Enter || e.Key == Key.Escape)
-            {
-                var box = (TextBox)sender;
-                // Enter keeps the typed name, Escape puts the old one back before the box closes.
-                if (e.Key == Key.Enter)
-                    box.GetBindingExpression(TextBox.TextProperty)?.UpdateSource();
-                else
-                    box.GetBindingExpression(TextBox.TextProperty)?.UpdateTarget();
-                ((ItemModel)box.DataContext).IsEditingInTree = false;
-                e.Handled = true;
-            }
-        }
-
-        private void NameBox_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
-        {
-            var box = (TextBox)sender;
-            if (box.IsVisible)
-            {
-                box.Focus();
-                box.SelectAll();
             }
         }
     }

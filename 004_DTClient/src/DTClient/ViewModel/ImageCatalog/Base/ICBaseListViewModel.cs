@@ -5,13 +5,11 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using DotNetCommon;
 using DotNetCommon.Utils;
 using DTClient.ViewModel.ImageCatalog.Items;
 using JalraLia.NET.Common.Localization;
 using JalraLia.NET.Common.Utils.Clases;
 using JalraLia.NET.Common.View.SecondaryWindows.DTMessageBox;
-using Microsoft.Win32;
 
 namespace DTClient.ViewModel.ImageCatalog.Base
 {
@@ -247,22 +245,12 @@ namespace DTClient.ViewModel.ImageCatalog.Base
         }
 
         /// <summary>
-        /// Asks for image files and adds them to the folder the pane is opened on.
+        /// Asks for image files and adds them as the catalog screen's Add images does: to the folder
+        /// selected, which is the one the pane is opened on.
         /// </summary>
         public void AddImagesIC()
         {
-            OpenFileDialog dialog = new OpenFileDialog();
-            dialog.Filter = EngineHelper.GetReadImageMask();
-            dialog.CheckFileExists = true;
-            dialog.Multiselect = true;
-            BaseApp.bFileDialogOpened = true;
-            if (dialog.ShowDialog() == true)
-            {
-                StringCollection fileNames = new StringCollection();
-                fileNames.AddRange(dialog.FileNames);
-                (((ParentItemsModel ?? ItemsModel) as ICItem) ?? (ICItem)ItemsModel).AddImages(fileNames, false);
-            }
-            BaseApp.bFileDialogOpened = false;
+            CatalogListViewModel.Instance.AddImagesIC();
         }
 
         private void OnSelectionChanged(object sender, NotifyCollectionChangedEventArgs e)
