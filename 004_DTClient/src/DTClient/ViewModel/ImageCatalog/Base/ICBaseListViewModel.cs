@@ -213,9 +213,12 @@ namespace DTClient.ViewModel.ImageCatalog.Base
         #endregion
 
         #region Methods
+        /// <summary>
+        /// Goes over a copy: the list view takes each deselected item out of SelectedItems at once.
+        /// </summary>
         public void DeSelectAll()
         {
-            foreach (var item in SelectedItems)
+            foreach (var item in SelectedItems.ToList())
                 item.IsSelectedInList = false;
             SelectedItems.Clear();
         }
