@@ -49,8 +49,9 @@ namespace DotNetCommon.ViewModel.Wizards.Base
         Preferences_OnlineSupport = 41,
         Preferences_CatchSupport = 42,
         eeditimage = 43,
-        newbackup = 44,
-        newbackup_incremental = 45,
+        // The main window's names of the two backup wizards.
+        newbackup = NewBackup,
+        newbackup_incremental = EditBackup,
         eSafecopy = 46,
         eNetworkFileCopy = 47,
         enetworkdevices = 48,
