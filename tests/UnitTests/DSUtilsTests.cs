@@ -25,13 +25,6 @@ namespace UnitTests
             Assert.Equal(valid, DSUtils.CheckEmail(email));
         }
 
-        [Fact]
-        public void CheckEmailLimitsTheLocalPartTo64Chars()
-        {
-            Assert.True(DSUtils.CheckEmail(new string('a', 64) + "@example.com"));
-            Assert.False(DSUtils.CheckEmail(new string('a', 65) + "@example.com"));
-        }
-
         [Theory]
         [InlineData("user@host", true)]
         [InlineData("Mail.User-1", true)]

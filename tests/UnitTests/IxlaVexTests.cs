@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
+using System.Threading.Tasks;
 using IxlaVex.Offers;
 using IxlaVex.Utils;
 using IxlaVex.ViewModel;
@@ -78,13 +75,14 @@ namespace UnitTests
         [InlineData("{\"success\":false,\"data\":{\"bugsfix\":[\"a\"],\"whatsnew\":[]}}", false, 0, 0)]
         [InlineData("{\"success\":true,\"data\":{\"whatsnew\":[\"c\"]}}", false, 0, 0)]
         [InlineData("not json", false, 0, 0)]
-        public void ReleaseNotesPageShowsTheNotesServedOnLoopback(string json, bool shown, int bugFixes, int whatsNew)
+        public async Task ReleaseNotesPageShowsTheNotesServedOnLoopback(string json, bool shown, int bugFixes, int whatsNew)
         {
-            using (var server = new LoopbackServer(json))
+            using (var server = new LoopbackServer())
             {
                 RegistryHelper.SetString("Installer", "ReleaseNotesUrl", server.Url + "notes");
+                Task<LoopbackServer.Received> request = server.AnswerOnce(200, json);
                 Assert.Equal(json, ConnectionChecker.GetNotes(true));
-                Assert.StartsWith("/notes?lang=", server.Requests.Single());
+                Assert.StartsWith("/notes?lang=", (await request).Path);
 
                 var page = new ReleaseNotesPageVM(InstallerWizard.Instance);
                 Assert.Equal(shown, page.OnShowPage("Welcome"));
@@ -94,23 +92,15 @@ namespace UnitTests
         }
 
         [Fact]
-        public void NoNotesWhenTheServerIsDown()
-        {
-            int port;
-            using (var server = new LoopbackServer("")) port = new Uri(server.Url).Port;
-            RegistryHelper.SetString("Installer", "ReleaseNotesUrl", "http://127.0.0.1:" + port + "/notes");
-            Assert.Equal("", ConnectionChecker.GetNotes(true));
-        }
-
-        [Fact]
         public void OffersConfigurationIsLoadedAndOfferParametersParsedAsOffersHelperDoes()
         {
             const string config = "{\"sessionId\":\"s1\",\"cookies\":\"c=1\",\"offers\":[" +
                 "{\"id\":\"7\",\"offerId\":\"p7\",\"partnerAbbr\":\"Bright\",\"configAbbr\":\"brightVpnEmbedded\",\"url\":\"http://127.0.0.1/vpn.exe\"," +
                 "\"parameters\":\"{\\\"fileName\\\":\\\"vpn.exe\\\",\\\"commandLine\\\":\\\"/silent\\\"}\"}]}";
-            using (var server = new LoopbackServer(config))
+            using (var server = new LoopbackServer())
             {
                 RegistryHelper.SetString("Installer", "OffersConfigUrl", server.Url + "config");
+                server.AnswerOnce(200, config);
                 var loader = new ConfigLoader();
                 loader.RequestConfig();
                 loader.WaitConfigLoading();
@@ -126,89 +116,11 @@ namespace UnitTests
             }
 
             // Server gone: no configuration, so OffersHelper shows no offer.
+            RegistryHelper.SetString("Installer", "OffersConfigUrl", LoopbackServer.ClosedUrl() + "config");
             var failed = new ConfigLoader();
             failed.RequestConfig();
             failed.WaitConfigLoading();
             Assert.Null(failed.ConfigInfo);
-        }
-
-        [Fact]
-        public void OfferEventsArePostedAsJson()
-        {
-            using (var server = new LoopbackServer(""))
-            {
-                RegistryHelper.SetString("Installer", "OffersAnalyticsUrl", server.Url + "event");
-                ConfigLoader.SendWshAnalytics(new OfferAnalyticsData("s1", "7", "terminated", "c=1", reason: "offer_rejection"));
-
-                string body = server.WaitForBody();
-                Assert.Contains("\"event\":\"terminated\"", body);
-                Assert.Contains("\"reason\":\"offer_rejection\"", body);
-                Assert.Contains("\"sessionId\":\"s1\"", body);
-                Assert.DoesNotContain("offerId", body);
-            }
-        }
-
-        /// <summary>
-        /// Answers every request with the given text and keeps the request paths and bodies.
-        /// </summary>
-        private sealed class LoopbackServer : IDisposable
-        {
-            private readonly HttpListener _listener = new HttpListener();
-            private readonly SemaphoreSlim _received = new SemaphoreSlim(0);
-            public readonly List<string> Requests = new List<string>();
-            public readonly List<string> Bodies = new List<string>();
-
-            public LoopbackServer(string response)
-            {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-
-                Url = "http://127.0.0.1:" + port + "/";
-                _listener.Prefixes.Add(Url);
-                _listener.Start();
-                new Thread(() =>
-                {
-                    try
-                    {
-                        while (true)
-                        {
-                            HttpListenerContext context = _listener.GetContext();
-                            using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
-                            {
-                                lock (Requests)
-                                {
-                                    Requests.Add(context.Request.RawUrl);
-                                    Bodies.Add(reader.ReadToEnd());
-                                }
-                            }
-
-                            byte[] bytes = Encoding.UTF8.GetBytes(response);
-                            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                            context.Response.Close();
-                            _received.Release();
-                        }
-                    }
-                    catch (Exception)
-                    {
-                        // Listener stopped.
-                    }
-                }) { IsBackground = true }.Start();
-            }
-
-            public string Url { get; }
-
-            public string WaitForBody()
-            {
-                Assert.True(_received.Wait(10000));
-                lock (Requests) return Bodies.Last();
-            }
-
-            public void Dispose()
-            {
-                _listener.Close();
-            }
         }
     }
 }

@@ -31,6 +31,7 @@ namespace UnitTests
             var received = new Received
             {
                 Method = request.HttpMethod,
+                Path = request.RawUrl,
                 ContentType = request.ContentType,
                 UserAgent = request.UserAgent,
                 Body = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd()
@@ -55,7 +56,7 @@ namespace UnitTests
 
         internal class Received
         {
-            public string Method, ContentType, UserAgent, Body;
+            public string Method, Path, ContentType, UserAgent, Body;
         }
     }
 }

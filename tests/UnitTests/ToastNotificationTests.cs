@@ -7,11 +7,10 @@ namespace UnitTests
     public class ToastNotificationTests
     {
         [Theory]
-        [InlineData("0.25", 0.25, false)]
-        [InlineData("indeterminate", 0.5, true)]
-        [InlineData("2", 1.0, false)]   // a fraction above 1 shows a full bar
-        [InlineData(null, 0.5, false)]  // the host left the value out: the one shown stays
-        public void ModifyReadsTheHostsProgressValues(string progressValue, double expected, bool indeterminate)
+        [InlineData("0.25", 0.25)]
+        [InlineData("2", 1.0)]   // a fraction above 1 shows a full bar
+        [InlineData(null, 0.5)]  // the host left the value out: the one shown stays
+        public void ModifyReadsTheHostsProgressValues(string progressValue, double expected)
         {
             var task = new ToastTaskVM(7, "");
             task.Modify("Sending", "photo.jpg", "0.5", "1 of 3");
@@ -19,7 +18,6 @@ namespace UnitTests
             task.Modify(null, null, progressValue, null);
 
             Assert.Equal(expected, task.ProgressValue);
-            Assert.Equal(indeterminate, task.IsIndeterminate);
             Assert.Equal("Sending", task.ProgressStatus);
             Assert.Equal("1 of 3", task.ProgressNumberOf);
         }

@@ -13,7 +13,7 @@ namespace ToastNotificationControl.ViewModels
         private DTToastTemplateType _type;
         private string _ipAddr, _name, _message, _progressNumberOf, _progressStatus, _progressTitle;
         private double _progressValue;
-        private bool _isIndeterminate, _rememberChoice;
+        private bool _rememberChoice;
 
         public ToastTaskVM(int taskId, string taskToken)
         {
@@ -50,7 +50,6 @@ namespace ToastNotificationControl.ViewModels
 
         /// <summary>Progress as a fraction from 0 to 1.</summary>
         public double ProgressValue { get { return _progressValue; } private set { SetProperty(ref _progressValue, value, "ProgressValue"); } }
-        public bool IsIndeterminate { get { return _isIndeterminate; } private set { SetProperty(ref _isIndeterminate, value, "IsIndeterminate"); } }
 
         /// <summary>The "remember my choice" box of an authorization toast (AuthDevice's isSave).</summary>
         public bool RememberChoice { get { return _rememberChoice; } set { SetProperty(ref _rememberChoice, value, "RememberChoice"); } }
@@ -88,13 +87,11 @@ namespace ToastNotificationControl.ViewModels
         }
 
         /// <summary>
-        /// Reads the host's "progressValue": a fraction from 0 to 1 written with a dot, or
-        /// "indeterminate" while the size of the work is not known.
+        /// Reads the host's "progressValue": a fraction from 0 to 1 written with a dot.
         /// </summary>
         private void SetProgressValue(string progressValue)
         {
             double value;
-            IsIndeterminate = progressValue == "indeterminate";
             if (double.TryParse(progressValue, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
                 ProgressValue = Math.Max(0, Math.Min(1, value));
         }
