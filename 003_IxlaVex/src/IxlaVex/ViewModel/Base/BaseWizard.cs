@@ -65,7 +65,10 @@ namespace IxlaVex.ViewModel.Base
             WizardPageViewAndModel from = CurrentPage;
             if (!to.Model.OnShowPage(from?.Model.PageName)) return;
 
-            if (from != null && from != to) _history.Push(from);
+            // Leaving a page at work (its Cancel is off: the install) ends the history, so Back
+            // never returns to it or past it.
+            if (from != null && !from.Model.CancelCommand.CanExecute(null)) _history.Clear();
+            else if (from != null && from != to) _history.Push(from);
             CurrentPage = to;
         }
 

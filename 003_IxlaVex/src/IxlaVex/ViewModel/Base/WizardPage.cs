@@ -48,7 +48,10 @@ namespace IxlaVex.ViewModel.Base
 
         public virtual string OfferSubheader => null;
 
-        public ICommand NextCommand => _nextCommand ?? (_nextCommand = new RelayCommand(NavigateToNextPage));
+        /// <summary>
+        /// Off, like Cancel, while the page runs its work (the install page goes on by itself).
+        /// </summary>
+        public ICommand NextCommand => _nextCommand ?? (_nextCommand = new RelayCommand(NavigateToNextPage, IsCancelEnabled));
 
         public ICommand BackCommand => _backCommand ?? (_backCommand = new RelayCommand(_wizard.GoBack, () => _wizard.CanGoBack && IsCancelEnabled()));
 
