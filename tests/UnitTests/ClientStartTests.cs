@@ -4,6 +4,7 @@ using System.Threading;
 using DotNetCommon.App;
 using DotNetCommon.License;
 using DotNetCommon.Utils;
+using DotNetCommon.ViewModel.Wizards.Base;
 using EngineLib;
 using JalraLia.NET.Common.Utils;
 using Xunit;
@@ -67,6 +68,34 @@ namespace UnitTests
             {
                 EngineHelper.DaemonEngine = previous;
             }
+        }
+
+        // The licence answer is announced once its features are kept: the main window checks the
+        // shell integration again on it (OnLicenseStateSavedAndReady).
+        [Fact]
+        public void LicenceCheck_AnnouncesTheSavedState()
+        {
+            int announced = 0;
+            Action count = () => announced++;
+            EventAggregator.OnLicenseStateSavedAndReady += count;
+            try
+            {
+                new LicenseChecker().CheckLicense(TCheckType.Regular);
+            }
+            finally
+            {
+                EventAggregator.OnLicenseStateSavedAndReady -= count;
+            }
+            Assert.Equal(1, announced);
+        }
+
+        // The window opens the catalog Disks2Image and announces each catalog by its name; the
+        // home page's name is "MainPage", the screen the analytics report.
+        [Fact]
+        public void WizardCatalogType_TheHomePageIsNamedMainPage()
+        {
+            Assert.Equal(WizardCatalogType.MainPage, WizardCatalogType.Disks2Image);
+            Assert.Equal("MainPage", WizardCatalogType.Disks2Image.ToString());
         }
 
         // Trying a feature and checking for updates go to the licence library, the product's

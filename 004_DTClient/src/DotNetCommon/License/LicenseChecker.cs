@@ -62,6 +62,9 @@ namespace DotNetCommon.License
             {
                 if (PreCheckActivationResult != null)
                     PreCheckActivationResult(result);
+                // The features of this answer are kept: the main window checks the shell
+                // integration again.
+                EventAggregator.FireLicenseStateSavedAndReady();
             });
             return result;
         }

@@ -65,15 +65,16 @@ namespace DotNetCommon.ViewModel.Wizards.Base
     /// <summary>The side bar's wizard catalogs (pages of wizard tiles).</summary>
     public enum WizardCatalogType
     {
+        // The catalog the window opens with at start-up: the home page. Declared before MainPage,
+        // so that the value's name (ToString, sent with FireWizardChanged) is "MainPage".
+        Disks2Image,
         // Indexes into DTLiteUltraWizardHost.WizardCatalogs: the order is that list's.
-        MainPage,
+        MainPage = Disks2Image,
         DrivesCatalog,
         SettingsCatalog,
         ImageEditorCatalog,
         BurnCatalog,
         VHDCatalog,
-        USBCatalog,
-        // The catalog the window opens with at start-up: the home page.
-        Disks2Image = MainPage
+        USBCatalog
     }
 }
