@@ -18,7 +18,7 @@ namespace DTClient.ViewModel.ImageCatalog.Items
         public const string REG_SERVERS = "Servers";
         public const int DEFAULT_PORT = 3260;
 
-        public TargetState targetState;
+        public TargetState targetState { get; set; }
 
         public ISCSIItem()
         {
