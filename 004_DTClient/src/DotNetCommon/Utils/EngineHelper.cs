@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using DotNetCommon.ViewModel.Wizards.Base;
 using EngineLib;
-using FileAssociation;
 
 namespace DotNetCommon.Utils
 {

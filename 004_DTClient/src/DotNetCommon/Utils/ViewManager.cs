@@ -1,4 +1,3 @@
-using DotNetCommon;
 using JalraLia.NET.Common.Utils.Clases;
 
 namespace DotNetCommon.Utils

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using FileAssociation;
 
 namespace UacHelper.SharedClasses
 {

@@ -1,5 +1,3 @@
-using DotNetCommon.Utils;
-
 namespace DotNetCommon.ViewModel.Wizards.Base
 {
     /// <summary>

@@ -1,8 +1,5 @@
 using System;
-using System.Windows;
 using DotNetCommon.ViewModel.Wizards.Pages.Base;
-
-using DotNetCommon.Utils;
 
 namespace DotNetCommon.ViewModel.Wizards.Base
 {
