@@ -23,16 +23,21 @@ namespace DotNetCommon
         /// <summary>True for the root of a logical drive.</summary>
         public bool IsLogical { get; }
 
+        // Read once: a scan asks IsSystem of every folder it enters.
+        private static readonly string[] SystemFolders =
+            new[] { Environment.SpecialFolder.Windows, Environment.SpecialFolder.ProgramFiles, Environment.SpecialFolder.ProgramFilesX86 }
+                .Select(f => Normalize(Environment.GetFolderPath(f)))
+                .Where(system => system.Length > 0)
+                .ToArray();
+
         /// <summary>True for the Windows or Program Files folders and the folders inside them.</summary>
         public bool IsSystem
         {
             get
             {
                 string path = Normalize(Path);
-                return new[] { Environment.SpecialFolder.Windows, Environment.SpecialFolder.ProgramFiles, Environment.SpecialFolder.ProgramFilesX86 }
-                    .Select(f => Normalize(Environment.GetFolderPath(f)))
-                    .Any(system => system.Length > 0 && (string.Equals(path, system, StringComparison.OrdinalIgnoreCase)
-                        || path.StartsWith(system + System.IO.Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase)));
+                return SystemFolders.Any(system => string.Equals(path, system, StringComparison.OrdinalIgnoreCase)
+                    || path.StartsWith(system + System.IO.Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase));
             }
         }
 
