@@ -56,7 +56,7 @@ namespace DotNetCommon
             {
                 if (autorun != 0)
                 {
-                    string agent = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DTAgent.exe");
+                    string agent = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, AGENT_EXE);
                     Registry.SetValue(RunKey, AgentRunValue, "\"" + agent + "\"");
                 }
                 else
