@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Runtime.InteropServices;
 using System.Windows;
@@ -52,19 +53,33 @@ namespace DTClient.ViewModel
         /// </summary>
         public void Refresh()
         {
+            Devices.Clear();
+            foreach (var device in ReadDevices())
+            {
+                Devices.Add(device);
+            }
+        }
+
+        /// <summary>
+        /// The devices the bus service knows; a stopped service is reported and gives those read
+        /// before it stopped.
+        /// </summary>
+        public static List<NetworkDevice> ReadDevices()
+        {
+            var devices = new List<NetworkDevice>();
             try
             {
                 var manager = BaseDSServiceApp.networkDeviceManager;
-                Devices.Clear();
                 for (int i = 0; i < manager.DeviceCount; i++)
                 {
-                    Devices.Add(new NetworkDevice(manager.GetDevice(i)));
+                    devices.Add(new NetworkDevice(manager.GetDevice(i)));
                 }
             }
             catch (COMException)
             {
                 BaseDSServiceApp.OnServiceStopped();
             }
+            return devices;
         }
 
         /// <summary>

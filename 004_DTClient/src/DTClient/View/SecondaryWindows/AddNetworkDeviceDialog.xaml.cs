@@ -1,6 +1,5 @@
-using System.Runtime.InteropServices;
 using JalraLia.NET.Common.View.SecondaryWindows.Base;
-using DotNetCommon.App;
+using DTClient.ViewModel;
 using DotNetCommon.Structs;
 
 namespace DTClient.View.SecondaryWindows
@@ -17,17 +16,9 @@ namespace DTClient.View.SecondaryWindows
         {
             InitializeComponent();
             PortBox.Text = DEFAULT_PORT.ToString();
-            try
+            foreach (var device in NetworkDevicesViewModel.ReadDevices())
             {
-                var manager = BaseDSServiceApp.networkDeviceManager;
-                for (int i = 0; i < manager.DeviceCount; i++)
-                {
-                    DevicesList.Items.Add(new NetworkDevice(manager.GetDevice(i)));
-                }
-            }
-            catch (COMException)
-            {
-                BaseDSServiceApp.OnServiceStopped();
+                DevicesList.Items.Add(device);
             }
         }
 

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Windows.Input;
 using JalraLia.NET.Common.Utils.Clases;
-using DotNetCommon.App;
 using DotNetCommon.Structs;
 
 namespace DTClient.ViewModel.Wizards.Pages
@@ -66,18 +64,7 @@ namespace DTClient.ViewModel.Wizards.Pages
         public override void SetInitialValues()
         {
             base.SetInitialValues();
-            var devices = new List<NetworkDevice>();
-            try
-            {
-                var manager = BaseDSServiceApp.networkDeviceManager;
-                for (int i = 0; i < manager.DeviceCount; i++)
-                    devices.Add(new NetworkDevice(manager.GetDevice(i)));
-            }
-            catch (COMException)
-            {
-                BaseDSServiceApp.OnServiceStopped();
-            }
-            _devices = devices;
+            _devices = NetworkDevicesViewModel.ReadDevices();
             OnPropertyChanged(nameof(Devices));
             OnPropertyChanged(nameof(DeviceId));
         }
