@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
-using DotNetCommon.Utils;
 using DotNetCommon.ViewModel.Wizards.Base;
 using DTClient.View.Wizards.Pages;
 using DTClient.ViewModel.Wizards;

@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Controls;
 using DotNetCommon;
-using DotNetCommon.Utils;
 using DotNetCommon.ViewModel.Wizards.Base;
 using DTClient.MainWindow;
 

@@ -6,7 +6,6 @@ using System.Linq;
 using JalraLia.NET.Common.Utils.Clases;
 using JalraLiaBusServiceLib;
 using DotNetCommon.Structs;
-using DotNetCommon.Utils;
 using DTClient.ViewModel.ImageCatalog.Items;
 using DTClient.ViewModel.ImageCatalog.Items.Base;
 using Newtonsoft.Json;
