@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 using DotNetCommon.App;
 using DotNetCommon.ViewModel.Wizards.Base;
 using DTClient.MainWindow;
-using DTClient.ViewModel.ImageCatalog;
 using DTClient.ViewModel.ImageCatalog.Items;
 using DTClient.ViewModel.Wizards.Pages;
 using DotNetCommon.Structs;
@@ -60,8 +59,8 @@ namespace DTClient.ViewModel.Wizards
         }
 
         /// <summary>
-        /// The last page saves the task; the backup task list then reads the records again and is
-        /// shown, which closes this wizard. A stopped service keeps the page.
+        /// The last page saves the task; the backup task list is then shown, which reads the records
+        /// again and closes this wizard. A stopped service keeps the page.
         /// </summary>
         protected override bool OnNext(WizardPageViewAndModel page)
         {
@@ -76,7 +75,6 @@ namespace DTClient.ViewModel.Wizards
                 BaseDSServiceApp.OnServiceStopped();
                 return false;
             }
-            CatalogListViewModel.Instance.backupCatalog.rootItem.Refresh();
             DTLiteUltraMainWindowVM.Instance.ShowBackupTasks();
             return false;
         }

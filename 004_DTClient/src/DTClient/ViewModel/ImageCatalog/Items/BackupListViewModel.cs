@@ -119,9 +119,12 @@ namespace DTClient.ViewModel.ImageCatalog.Items
             rootItem.Refresh();
         }
 
+        /// <summary>
+        /// The catalog reads the list (UpdateListView) just before it shows it; from then on the
+        /// timer reads it again.
+        /// </summary>
         public override void OnShow()
         {
-            rootItem.Refresh();
             _refreshTimer.Start();
         }
 
