@@ -260,11 +260,8 @@ namespace DTClient.ViewModel.ImageCatalog.Base
         {
             foreach (var name in new[] { "CurrentItem", "SingleSelected", "MultipleSelected", "IsImage", "IsCurrentItemOrphaned", "IsHDD", "IsTC", "IsZIP", "IsISCSI" })
                 OnPropertyChanged(name);
+            // Every RelayCommand listens to the requery, these list commands among them.
             CommandManager.InvalidateRequerySuggested();
-            _renameCommand?.FireCanExecuteChanged();
-            _removeCommand?.FireCanExecuteChanged();
-            _locateImageFileCommand?.FireCanExecuteChanged();
-            _changeBoxArtCommand?.FireCanExecuteChanged();
         }
         #endregion
     }
