@@ -3,31 +3,14 @@ using System.Windows.Input;
 
 namespace JalraLia.NET.Common.Utils.Clases
 {
-    /// <summary>A command that runs an action, enabled while its optional condition holds.</summary>
-    public class RelayCommand : ICommand
+    /// <summary>A command that runs an action, enabled while its optional condition holds; the parameter is not used.</summary>
+    public class RelayCommand : RelayCommand<object>
     {
-        private readonly Action _execute;
-        private readonly Func<bool> _canExecute;
-
         public RelayCommand(Action execute, Func<bool> canExecute = null)
+            : base(execute == null ? null : new Action<object>(_ => execute()),
+                canExecute == null ? null : new Predicate<object>(_ => canExecute()))
         {
-            _execute = execute ?? throw new ArgumentNullException(nameof(execute));
-            _canExecute = canExecute;
         }
-
-        /// <summary>Raised when WPF re-queries its commands, and by FireCanExecuteChanged.</summary>
-        public event EventHandler CanExecuteChanged
-        {
-            add { _canExecuteChanged += value; CommandManager.RequerySuggested += value; }
-            remove { _canExecuteChanged -= value; CommandManager.RequerySuggested -= value; }
-        }
-        private EventHandler _canExecuteChanged;
-
-        public bool CanExecute(object parameter) => _canExecute?.Invoke() ?? true;
-
-        public void Execute(object parameter) => _execute();
-
-        public void FireCanExecuteChanged() => _canExecuteChanged?.Invoke(this, EventArgs.Empty);
     }
 
     /// <summary>A command that hands its parameter to the action and to the condition.</summary>
