@@ -17,8 +17,6 @@ namespace JalraLia.NET.Common.View.SecondaryWindows.DTMessageBox
     {
         private string _messageText;
         private ImageSource _errorIcon;
-        private readonly MessageBoxResult _defResult;
-        private DispatcherTimer _timer;
 
         public DTMessageBox(Window owner, string text, string titleText, MessageBoxButton button,
             MessageBoxImage icon, string okText, bool okIsUacButton = false, double timeout = 0.0,
@@ -37,7 +35,6 @@ namespace JalraLia.NET.Common.View.SecondaryWindows.DTMessageBox
             Title = titleText ?? Owner?.Title ?? string.Empty;
             ErrorIcon = GetIcon(icon);
             OkIsUacButton = okIsUacButton;
-            _defResult = defResult;
 
             IsOkVisible = button == MessageBoxButton.OK || button == MessageBoxButton.OKCancel;
             IsCancelVisible = button == MessageBoxButton.OKCancel || button == MessageBoxButton.YesNoCancel;
@@ -50,14 +47,14 @@ namespace JalraLia.NET.Common.View.SecondaryWindows.DTMessageBox
 
             if (timeout > 0)
             {
-                _timer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(timeout) };
-                _timer.Tick += (s, e) =>
+                var timer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(timeout) };
+                timer.Tick += (s, e) =>
                 {
-                    _timer.Stop();
-                    CloseWithResult(_defResult);
+                    timer.Stop();
+                    CloseWithResult(defResult);
                 };
-                Loaded += (s, e) => _timer.Start();
-                Closed += (s, e) => _timer.Stop();
+                Loaded += (s, e) => timer.Start();
+                Closed += (s, e) => timer.Stop();
             }
         }
 
