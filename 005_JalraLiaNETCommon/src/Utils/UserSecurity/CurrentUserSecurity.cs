@@ -22,7 +22,7 @@ namespace JalraLia.NET.Common.Utils.UserSecurity
         /// <summary>
         /// The system folders that are not to be chosen as a target (see <see cref="KnownFolders"/>).
         /// </summary>
-        public List<string> KnownFolderPaths { get; } = KnownFolders.GetAllKnownPaths();
+        public List<string> KnownFolderPaths => KnownFolders.GetAllKnownPaths();
 
         /// <summary>
         /// True when a rule for the user or one of the user's groups allows all of the rights and
