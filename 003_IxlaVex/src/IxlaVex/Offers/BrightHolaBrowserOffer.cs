@@ -4,46 +4,31 @@ using System.Windows.Controls;
 namespace IxlaVex.Offers
 {
     /// <summary>
-    /// The same partner's browser: downloaded and installed by a BrightVpnOffer's steps with the
-    /// browser's parameters, shown with its own text.
+    /// The same partner's browser: downloaded and installed by BrightVpnOffer's steps with the
+    /// browser's parameters, shown with its own text. It names IBaseOffer again, so the members
+    /// declared here stand for the offer wherever the offers are used through IBaseOffer.
     /// </summary>
-    public class BrightHolaBrowserOffer : IBaseOffer
+    public class BrightHolaBrowserOffer : BrightVpnOffer, IBaseOffer
     {
-        public static string OFFER_NAME = "brightHolaBrowser";
+        public new static string OFFER_NAME = "brightHolaBrowser";
 
-        private readonly BrightVpnOffer _offer;
         private TextBlock _offerControl;
 
-        public BrightHolaBrowserOffer(string configName, BrightVpnOfferParams par)
+        public BrightHolaBrowserOffer(string configName, BrightVpnOfferParams par) : base(configName, par)
         {
-            _offer = new BrightVpnOffer(configName, par) { OfferName = OFFER_NAME };
+            OfferName = OFFER_NAME;
         }
 
-        public OfferInfo OfferInfo { get => _offer.OfferInfo; set => _offer.OfferInfo = value; }
-        public string PartnerName { get => _offer.PartnerName; set => _offer.PartnerName = value; }
-        public string OfferName { get => _offer.OfferName; set => _offer.OfferName = value; }
-        public string ResourcesDirectory { get => _offer.ResourcesDirectory; set => _offer.ResourcesDirectory = value; }
-        public bool IsAccepted { get => _offer.IsAccepted; set => _offer.IsAccepted = value; }
-        public string NextButtonText => _offer.NextButtonText;
-        public string CancelButtonText => _offer.CancelButtonText;
-        public string OfferSubheader => "Hola Browser";
-        public bool HideDTHeader => _offer.HideDTHeader;
-        public bool CouldBeShownWithOtherPartner => _offer.CouldBeShownWithOtherPartner;
-        public bool InstallAfterProduct => _offer.InstallAfterProduct;
-        public bool IsCancelButtonSameColor => _offer.IsCancelButtonSameColor;
-
-        public bool PrepareOffer() => _offer.PrepareOffer();
-
-        public void StartInstallOffer() => _offer.StartInstallOffer();
+        public new string OfferSubheader => "Hola Browser";
 
         /// <summary>
-        /// The inner offer is shown and taken down at once (it marks its check as passed and
+        /// The VPN offer's page is shown and taken down at once (it marks its check as passed and
         /// reports the offer shown); this offer's text takes its place.
         /// </summary>
-        public bool InitAddsWindow(Grid contentGrid)
+        public new bool InitAddsWindow(Grid contentGrid)
         {
-            _offer.InitAddsWindow(contentGrid);
-            _offer.DestroyAddsWindow(contentGrid);
+            base.InitAddsWindow(contentGrid);
+            base.DestroyAddsWindow(contentGrid);
 
             _offerControl = new TextBlock
             {
@@ -56,17 +41,9 @@ namespace IxlaVex.Offers
             return true;
         }
 
-        public void DestroyAddsWindow(Grid contentGrid)
+        public new void DestroyAddsWindow(Grid contentGrid)
         {
             contentGrid.Children.Remove(_offerControl);
         }
-
-        public bool GoToNextOffer() => _offer.GoToNextOffer();
-
-        public bool OnDeclineOffer() => _offer.OnDeclineOffer();
-
-        public OfferExitCode FinishAndFree(bool isSuccessfullyFinished) => _offer.FinishAndFree(isSuccessfullyFinished);
-
-        public CancelReturnAction OnGuiCancel() => _offer.OnGuiCancel();
     }
 }
