@@ -1,4 +1,3 @@
-using System.Windows;
 using System.Windows.Controls;
 using IxlaVex.ViewModel.Pages;
 
