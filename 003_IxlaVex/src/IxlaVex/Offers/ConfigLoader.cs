@@ -1,6 +1,5 @@
 using System;
 using System.Net;
-using System.Text;
 using System.Threading;
 using IxlaVex.Utils;
 using JalraLia.NET.Common.Utils;
@@ -15,7 +14,6 @@ namespace IxlaVex.Offers
     {
         public const string DefaultConfigUrl = "https://product.example/offers/config";
         public const string DefaultAnalyticsUrl = "https://product.example/offers/event";
-        private const int TimeoutMs = 10000;
 
         private Thread _thread;
 
@@ -46,7 +44,7 @@ namespace IxlaVex.Offers
 
         public void WaitConfigLoading()
         {
-            _thread?.Join(TimeoutMs);
+            _thread?.Join(TimeoutWebClient.TimeoutMs);
         }
 
         /// <summary>
@@ -71,21 +69,6 @@ namespace IxlaVex.Offers
                     Tracer.TraceException(ex, "ConfigLoader.SendWshAnalytics");
                 }
             }).Start();
-        }
-
-        private class TimeoutWebClient : WebClient
-        {
-            public TimeoutWebClient()
-            {
-                Encoding = Encoding.UTF8;
-            }
-
-            protected override WebRequest GetWebRequest(Uri address)
-            {
-                WebRequest request = base.GetWebRequest(address);
-                request.Timeout = TimeoutMs;
-                return request;
-            }
         }
     }
 }

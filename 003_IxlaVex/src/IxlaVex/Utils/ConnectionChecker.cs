@@ -1,6 +1,4 @@
 using System;
-using System.Net;
-using System.Text;
 using JalraLia.NET.Common.Localization;
 using JalraLia.NET.Common.Utils;
 
@@ -13,7 +11,6 @@ namespace IxlaVex.Utils
     internal static class ConnectionChecker
     {
         public const string DefaultNotesUrl = "https://product.example/releasenotes";
-        private const int TimeoutMs = 10000;
 
         private static string _notes;
 
@@ -29,12 +26,9 @@ namespace IxlaVex.Utils
             string query = (url.Contains("?") ? "&" : "?") + "lang=" + LocalizationManager.Instance.GetActiveLanguage().LCID;
             try
             {
-                var request = (HttpWebRequest)WebRequest.Create(url + query);
-                request.Timeout = TimeoutMs;
-                using (var response = request.GetResponse())
-                using (var reader = new System.IO.StreamReader(response.GetResponseStream(), Encoding.UTF8))
+                using (var client = new TimeoutWebClient())
                 {
-                    _notes = reader.ReadToEnd();
+                    _notes = client.DownloadString(url + query);
                 }
             }
             catch (Exception ex)
