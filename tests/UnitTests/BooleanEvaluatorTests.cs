@@ -7,7 +7,9 @@ namespace UnitTests
     {
         [Theory]
         [InlineData("True || False && False", false)] // strictly left to right: (T|F)&F
+        [InlineData("False && True || True", true)]
         [InlineData("False && (True || True)", false)]
+        [InlineData("True && (False || True)", true)]
         [InlineData("!True", false)]
         [InlineData("!(False || False)", true)]
         [InlineData("!!False", false)]
