@@ -992,6 +992,9 @@ namespace DTClient.MainWindow
         {
             CurrentContent = ImageCatalogHost.View;
             EventAggregator.FireWizardChanged("IC");
+            // The image list comes back in place of another list shown there.
+            if (ImageCatalogHost.Model.CurrentList != ImageCatalogHost.Model.imageCatalogVM)
+                ImageCatalogHost.Model.imageCatalogVM.IsSelectedInTree = true;
         }
     }
 }

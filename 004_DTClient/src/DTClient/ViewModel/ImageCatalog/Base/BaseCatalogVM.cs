@@ -116,6 +116,13 @@ namespace DTClient.ViewModel.ImageCatalog.Base
             // The setter does nothing when the same list is assigned again, so OnHide and OnShow
             // may run on a list whose reference has not changed.
             CurrentList = model;
+            // Only the image catalog is in the tree: while another list is shown no tree node stays
+            // selected, so choosing the catalog or one of its folders shows it again.
+            if (model != imageCatalogVM)
+            {
+                imageCatalogVM.IsSelectedInTree = false;
+                _selectedTreeViewItem.IsSelectedInTree = false;
+            }
             // The root item of the chosen list becomes the tree selection that the CanXxx checks
             // and SelectPrevious/SelectNext rely on.
             _selectedTreeViewItem = model.ItemsModel;
