@@ -257,10 +257,9 @@ namespace DTClient.MainWindow
                     if (iView == null)
                     {
                         string name = romVm.ImageNameInIC;
-                        // This assignment overwrites the name read on the line above, so the
-                        // catalog name always comes from the image file name, without its
-                        // extension.
-                        name = Path.GetFileNameWithoutExtension(romVm.ImagePath);
+                        // With no name typed, the image is named after its file, without its extension.
+                        if (string.IsNullOrWhiteSpace(name))
+                            name = Path.GetFileNameWithoutExtension(romVm.ImagePath);
                         // Gets a name that does not clash with existing catalog entries.
                         items.GetUniqueName(name, out unique);
                         catalog.AddItem(ref iView);
