@@ -1,3 +1,4 @@
+using System;
 using DotNetCommon.Structs;
 using DTClient.ViewModel.ImageCatalog.Items;
 using DTClient.ViewModel.Wizards.Pages;
@@ -43,6 +44,21 @@ namespace UnitTests
             Assert.Equal("After saving", row.DisplayStartDateTime);
             Assert.Equal(2, row.BackupTaskParameters.devType);
             Assert.Equal(1, row.BackupTaskParameters.isEnabled);
+        }
+
+        // The record keeps the time in UTC and the days chosen here. West of UTC (the tests run in
+        // New York, see UnitTests.runsettings) 21:00 falls on the next day in UTC, and the row still
+        // shows 21:00 and the task's next start on its own day.
+        [Fact]
+        public void LateEveningTask_ShownAtItsLocalTimeAndDay()
+        {
+            var task = NewTask();
+            task.DailyAtText = "21:00";
+            task.Days = 0;
+            Assert.Equal("Every day at 21:00", new NetworkBackupItem(task.ToTask()).DisplayFrequency);
+
+            task.Days = 1;
+            Assert.Equal(DayOfWeek.Monday, new NetworkBackupItem(task.ToTask()).StartDateTime.DayOfWeek);
         }
 
         // Editing a listed task keeps its ids, state and history, so saving replaces its record.

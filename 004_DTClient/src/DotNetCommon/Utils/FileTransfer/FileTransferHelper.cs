@@ -56,8 +56,8 @@ namespace DotNetCommon.Utils.FileTransfer
             DateTime start = from.Date.AddMilliseconds(task.dailyAt);
             for (int i = 0; i < 8; i++, start = start.AddDays(1))
             {
-                // Bit 0 is Monday, bit 6 Sunday.
-                int bit = ((int)start.DayOfWeek + 6) % 7;
+                // Bit 0 is Monday, bit 6 Sunday, of the local week the wizard chose the days in.
+                int bit = ((int)start.ToLocalTime().DayOfWeek + 6) % 7;
                 if (start > from && (task.days == 0 || ((task.days >> bit) & 1) == 1))
                     return start.ToLocalTime();
             }

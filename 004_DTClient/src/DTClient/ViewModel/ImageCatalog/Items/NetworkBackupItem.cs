@@ -182,10 +182,11 @@ namespace DTClient.ViewModel.ImageCatalog.Items
 
         private void UpdateFrequency(int days, int dailyAt, ulong every)
         {
-            // dailyAt arrives in UTC milliseconds since midnight; adding the local offset turns it
-            // into local time, e.g. 3600000 (01:00 UTC) at UTC+2 gives 10800000, 03:00.
-            int utcOffset = (int)DateTime.Now.Subtract(DateTime.UtcNow).TotalMilliseconds;
-            dailyAt += utcOffset;
+            // dailyAt arrives in UTC milliseconds since midnight; adding the local offset and wrapping
+            // into one day turns it into local time, e.g. 3600000 (01:00 UTC) at UTC+2 gives
+            // 10800000, 03:00, and at UTC-5 gives 72000000, 20:00.
+            int utcOffset = (int)TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalMilliseconds;
+            dailyAt = (dailyAt + utcOffset + 86400000) % 86400000;
 
             // days is a bit mask with bit 0 for Monday through bit 6 for Sunday; 0b0010101 gives
             // "Mo We Fr".
