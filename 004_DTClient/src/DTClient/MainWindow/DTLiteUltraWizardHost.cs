@@ -114,14 +114,13 @@ namespace DTClient.MainWindow
 
         #region Network Backup
         /// <summary>
-        /// Opens a fresh NewBackup wizard bound to the given network device, but only when the
+        /// Every way into the backup wizards (NewBackup, EditBackup) asks this first: true when the
         /// "catch" feature is activated.
         /// </summary>
-        public void CreateNetworkBackupWizard(NetworkDevice device)
+        private static bool CanOpenBackupWizard()
         {
-            DTWizardBase wizard;
             // When the feature is not activated, no wizard opens; the user is offered a trial if
-            // one is allowed, otherwise a purchase, and OK or Cancel both end with a return.
+            // one is allowed, otherwise a purchase, and OK or Cancel both end with false.
             if (!BaseApp.IsFeatureActivated("catch"))
             {
                 var lic = BaseApp.GetFeatureByGUID("catch");
@@ -134,12 +133,34 @@ namespace DTClient.MainWindow
                     if (BaseApp.FeatureCanBeTrial("catch"))
                     {
                         BaseApp.TryFeature("catch");
-                        return;
+                        return false;
                     }
                     BaseApp.BuyFeature("catch");
                 }
-                return;
+                return false;
             }
+            return true;
+        }
+
+        /// <summary>
+        /// The Home tiles activate wizards by type: the backup wizards only past CanOpenBackupWizard.
+        /// </summary>
+        public override bool ActivateWizard(ProjectType wizardType)
+        {
+            if ((wizardType == ProjectType.NewBackup || wizardType == ProjectType.EditBackup) && !CanOpenBackupWizard())
+                return false;
+            return base.ActivateWizard(wizardType);
+        }
+
+        /// <summary>
+        /// Opens a fresh NewBackup wizard bound to the given network device, but only when the
+        /// "catch" feature is activated.
+        /// </summary>
+        public void CreateNetworkBackupWizard(NetworkDevice device)
+        {
+            DTWizardBase wizard;
+            if (!CanOpenBackupWizard())
+                return;
 
             // Any existing NewBackup wizard is destroyed first, so the new one starts with no
             // leftover state from an earlier backup.
@@ -160,6 +181,8 @@ namespace DTClient.MainWindow
         /// </summary>
         public void CreateBackupWizard(SortableObservableCollection<ItemModel> backupTasks, BaseBackupItem backupItem = null)
         {
+            if (!CanOpenBackupWizard())
+                return;
             // Stored on the host before the wizard is fetched, so that list is in place by the
             // time the wizard reads it.
             _backupTasks = backupTasks;

@@ -71,7 +71,10 @@ namespace DTClient.MainWindow
                             CustomAction.Invoke();
                             return;
                         }
-                        _wizardHost.ActivateWizard(_projectType);
+                        // A wizard that does not open (its licence check refused it, or the
+                        // current one cannot close) shows no page.
+                        if (!_wizardHost.ActivateWizard(_projectType))
+                            return;
                         // The current page must be a ViewModelPair of UserControl and
                         // DTWizardPageBaseVM, or this cast throws.
                         var pageVM = (ViewModelPair<System.Windows.Controls.UserControl, DTWizardPageBaseVM>)_wizardHost.CurrentWizard.CurrentPage;

@@ -12,6 +12,7 @@ using JalraLia.NET.Common.View.SecondaryWindows.DTMessageBox;
 using DotNetCommon.App;
 using DotNetCommon.Utils;
 using DotNetCommon.Structs;
+using DTClient.MainWindow;
 
 namespace DTClient.ViewModel
 {
@@ -23,6 +24,7 @@ namespace DTClient.ViewModel
     {
         private readonly DispatcherTimer _refreshTimer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(30) };
         private RelayCommand<object> _browseDeviceCommand;
+        private RelayCommand<object> _backupDeviceCommand;
 
         public NetworkDevicesViewModel()
         {
@@ -44,6 +46,21 @@ namespace DTClient.ViewModel
                 {
                     if (device is NetworkDevice)
                         EventAggregator.FireNetworkDevicePageChanged((NetworkDevice)device);
+                }));
+            }
+        }
+
+        /// <summary>
+        /// Starts a new backup task to the device (the backup wizards' licence check comes first).
+        /// </summary>
+        public ICommand BackupDeviceCommand
+        {
+            get
+            {
+                return _backupDeviceCommand ?? (_backupDeviceCommand = new RelayCommand<object>(device =>
+                {
+                    if (device is NetworkDevice)
+                        DTLiteUltraMainWindowVM.Instance.HomeHost.Model.CreateNetworkBackupWizard((NetworkDevice)device);
                 }));
             }
         }

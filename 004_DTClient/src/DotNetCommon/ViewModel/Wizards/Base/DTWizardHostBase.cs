@@ -66,7 +66,7 @@ namespace DotNetCommon.ViewModel.Wizards.Base
             return wizard;
         }
 
-        public bool ActivateWizard(ProjectType wizardType)
+        public virtual bool ActivateWizard(ProjectType wizardType)
         {
             DTWizardBase wizard = GetCurrentOrCreateNewWizard(wizardType);
             if (wizard == null)
