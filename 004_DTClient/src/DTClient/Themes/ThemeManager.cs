@@ -3,6 +3,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interop;
+using JalraLia.NET.Common.AdminRightsFeatures;
 using JalraLia.NET.Common.Utils;
 using Microsoft.Win32;
 
@@ -106,7 +107,7 @@ namespace DTClient.Themes
         {
             if (IsHighContrast)
                 return ThemeType.HighContrast;
-            if (Environment.OSVersion.Version.Major >= 10 && RegistryHelper.GetBool("Config", "GetAccentColorFromOS", true))
+            if (UACHelper.IsWindows10OrHigher() && RegistryHelper.GetBool("Config", "GetAccentColorFromOS", true))
                 return IsSystemInDarkTheme ? ThemeType.Dark : ThemeType.Light;
             return RegistryHelper.GetString("GuiNamespace", "CurrentColorScheme", "White") == "Dark" ? ThemeType.Dark : ThemeType.Light;
         }
@@ -162,7 +163,7 @@ namespace DTClient.Themes
         /// </summary>
         public void UpdateWindowColorTitle()
         {
-            if (Environment.OSVersion.Version.Major < 10 || Application.Current == null || Application.Current.MainWindow == null)
+            if (!UACHelper.IsWindows10OrHigher() || Application.Current == null || Application.Current.MainWindow == null)
                 return;
             IntPtr hwnd = new WindowInteropHelper(Application.Current.MainWindow).Handle;
             if (hwnd == IntPtr.Zero)
