@@ -123,7 +123,7 @@ namespace DTClient.Themes
             ResourceDictionary dict = null;
             try
             {
-                dict = Application.LoadComponent(new Uri("/DTClient;component/Themes/" + fileName, UriKind.Relative)) as ResourceDictionary;
+                dict = Application.LoadComponent(new Uri("/DTLite;component/Themes/" + fileName, UriKind.Relative)) as ResourceDictionary;
             }
             catch (IOException)
             {

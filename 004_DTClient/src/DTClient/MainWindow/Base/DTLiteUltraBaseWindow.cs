@@ -18,7 +18,7 @@ namespace DTClient.MainWindow.Base
         public DTLiteUltraBaseWindow(BaseMainWindowVM viewModel)
         {
             Resources.MergedDictionaries.Add((ResourceDictionary)Application.LoadComponent(
-                new Uri("/DTClient;component/MainWindow/Base/DTLiteUltraBaseWindowResources.xaml", UriKind.Relative)));
+                new Uri("/DTLite;component/MainWindow/Base/DTLiteUltraBaseWindowResources.xaml", UriKind.Relative)));
             SetResourceReference(BackgroundProperty, "MainBackgroundBrush");
             SetResourceReference(ForegroundProperty, "MainForegroundBrush");
             Width = 954.0;
