@@ -6,7 +6,7 @@ namespace IxlaVex
 {
 	/// <summary>
 	/// Shows InstallerWizard.Instance's current page with its buttons. The close button is the
-	/// page's cancel.
+	/// page's cancel, and does nothing while Cancel is off.
 	/// </summary>
 	public partial class MainWindow : Window
 	{
@@ -22,7 +22,8 @@ namespace IxlaVex
 			if (App.IsExiting) return;
 
 			e.Cancel = true;
-			InstallerWizard.Instance.CurrentPage?.Model.OnCancel(true);
+			var page = InstallerWizard.Instance.CurrentPage?.Model;
+			if (page != null && page.CancelCommand.CanExecute(null)) page.OnCancel(true);
 		}
 	}
 }
