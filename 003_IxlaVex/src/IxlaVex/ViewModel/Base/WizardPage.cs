@@ -46,12 +46,18 @@ namespace IxlaVex.ViewModel.Base
             return true;
         }
 
+        protected virtual bool CanGoNext()
+        {
+            return IsCancelEnabled();
+        }
+
         public virtual string OfferSubheader => null;
 
         /// <summary>
-        /// Off, like Cancel, while the page runs its work (the install page goes on by itself).
+        /// Off, like Cancel, while the page runs its work (the install page goes on by itself), and
+        /// while the page's CanGoNext holds it back.
         /// </summary>
-        public ICommand NextCommand => _nextCommand ?? (_nextCommand = new RelayCommand(NavigateToNextPage, IsCancelEnabled));
+        public ICommand NextCommand => _nextCommand ?? (_nextCommand = new RelayCommand(NavigateToNextPage, CanGoNext));
 
         public ICommand BackCommand => _backCommand ?? (_backCommand = new RelayCommand(_wizard.GoBack, () => _wizard.CanGoBack && IsCancelEnabled()));
 

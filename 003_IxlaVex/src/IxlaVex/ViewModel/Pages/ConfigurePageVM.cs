@@ -105,6 +105,11 @@ namespace IxlaVex.ViewModel.Pages
             _wizard.GetPage("Welcome").NextCommand.Execute(null);
         }
 
+        protected override bool CanGoNext()
+        {
+            return IsInstallFolderValid;
+        }
+
 
         public string InstallFolder
         {
