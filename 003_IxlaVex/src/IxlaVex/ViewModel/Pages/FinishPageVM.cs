@@ -50,6 +50,11 @@ namespace IxlaVex.ViewModel.Pages
 			App.ExitApp();
 		}
 
+		protected override void NavigateToNextPage()
+		{
+			OnCancel(false);
+		}
+
 		public bool IsRebootRequired
 		{
 			get => _isRebootRequired;
