@@ -15,7 +15,7 @@ namespace IxlaVex.Utils
     /// </summary>
     internal static class Helper
     {
-        public const string ProductFolderName = "DAEMON Tools Lite";
+        public const string ProductFolderName = DTEngine.DTVersion.PRODUCT_NAME;
         private const string GuiProcessName = "DTLite";
 
         public static void GoUrl(string url)

@@ -68,9 +68,9 @@ namespace IxlaVex.ViewModel.Pages
 			}
 		}
 
-		public string FinishText => IsRebootRequired
-			? "DAEMON Tools Lite has been installed. Restart the computer to finish setup."
-			: "DAEMON Tools Lite has been installed.";
+		public string FinishText => string.Format(IsRebootRequired
+			? "{0} has been installed. Restart the computer to finish setup."
+			: "{0} has been installed.", DTEngine.DTVersion.PRODUCT_NAME);
 
 		public ICommand RunCommand
 		{
