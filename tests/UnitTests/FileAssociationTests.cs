@@ -6,7 +6,7 @@ namespace UnitTests
 {
     public class FileAssociationTests
     {
-        private const string ProgId = "DAEMON.Tools.Lite";
+        private static readonly string ProgId = DTEngine.DTVersion.PRODUCT_NAME.Replace(' ', '.');
 
         private static string ClassOf(string ext) =>
             Registry.ClassesRoot.OpenSubKey(ext)?.GetValue("")?.ToString();
