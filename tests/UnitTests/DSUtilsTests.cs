@@ -61,6 +61,18 @@ namespace UnitTests
         }
 
         [Fact]
+        public void FileNameWithoutExtensionDropsOnlyTheLastOne()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "DSUtilsTests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.Create(Path.Combine(folder, "notes.txt.old.txt")).Dispose();
+            File.Create(Path.Combine(folder, "README")).Dispose();
+
+            Assert.Equal("notes.txt.old", DSUtils.GetFileNameWithoutExtension(Path.Combine(folder, "notes.txt.old.txt")));
+            Assert.Equal("README", DSUtils.GetFileNameWithoutExtension(Path.Combine(folder, "README")));
+        }
+
+        [Fact]
         public void MergeDateTimeTakesTheDayFromTheDateAndTheTimeFromTheTime()
         {
             var merged = DSUtils.MergeDateTime(new DateTime(2024, 3, 5, 10, 11, 12), new DateTime(2000, 1, 1, 20, 21, 22));

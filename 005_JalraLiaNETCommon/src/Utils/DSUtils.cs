@@ -697,7 +697,7 @@ namespace JalraLia.NET.Common.Utils
             var fileInfo = new FileInfo(path);
             if (fileInfo.Exists)
             {
-                pathWithoutExtension = fileInfo.Name.Replace(fileInfo.Extension, string.Empty);
+                pathWithoutExtension = Path.GetFileNameWithoutExtension(fileInfo.Name);
             }
             return pathWithoutExtension;
         }
