@@ -116,11 +116,13 @@ namespace JalraLia.NET.Common.Utils.Network
             {
                 Ping pingSender = new Ping();
                 pingSender.PingCompleted += new PingCompletedEventHandler(PingCompleted);
+                // The list keeps each Ping referenced until PingCompleted removes it; it is added
+                // before sending, as the reply may come before SendAsync returns.
+                lock (_pings)
+                    _pings.Add(pingSender); //so the objekt won't get deleted by the garbage collector
                 // The host string is passed as user state so PingCompleted knows which address
                 // replied.
                 pingSender.SendAsync(host, timeout, host);
-                // The list keeps each Ping referenced until PingCompleted removes it.
-                _pings.Add(pingSender); //so the objekt won't get deleted by the garbage collector
             }
             catch
             {
@@ -139,10 +141,13 @@ namespace JalraLia.NET.Common.Utils.Network
             // whenever the list drops to empty.
             ThreadHelper.ExecuteInMainDispatcher(() =>
             {
-                _pings.Remove((Ping)sender);
-                if (_pings.Count == 0)
+                lock (_pings)
                 {
-                    OnRefreshFinished?.Invoke();
+                    _pings.Remove((Ping)sender);
+                    if (_pings.Count == 0)
+                    {
+                        OnRefreshFinished?.Invoke();
+                    }
                 }
             }, true);
 
