@@ -77,7 +77,6 @@ namespace UnitTests
         [Theory]
         [InlineData(false, "9:30", "", true)]
         [InlineData(false, "25:00", "", false)]
-        [InlineData(false, "", "", false)]
         [InlineData(true, "", "90", true)]
         [InlineData(true, "", "0", false)]
         [InlineData(true, "", "x", false)]

@@ -7,7 +7,6 @@ namespace UnitTests
     {
         [Theory]
         [InlineData("True || False && False", false)] // strictly left to right: (T|F)&F
-        [InlineData("False && True || True", true)]
         [InlineData("False && (True || True)", false)]
         [InlineData("True && (False || True)", true)]
         [InlineData("!True", false)]

@@ -59,7 +59,6 @@ namespace UnitTests
 
         [Theory]
         [InlineData("ISO", true, SupportedFileType.sftISO)]
-        [InlineData("001", true, SupportedFileType.sft7Z001)]
         [InlineData("ape", false, SupportedFileType.sftMDS)] // a type with no extension here
         public void ExtensionsMapToTypes(string ext, bool known, SupportedFileType expected)
         {

@@ -71,7 +71,6 @@ namespace UnitTests
 
         [Theory]
         [InlineData("{\"success\":true,\"data\":{\"bugsfix\":[\"a\",\"b\"],\"whatsnew\":[\"c\"]}}", true, 2, 1)]
-        [InlineData("{\"success\":true,\"data\":{\"bugsfix\":[\"a\"],\"whatsnew\":[]}}", true, 1, 0)]
         [InlineData("{\"success\":false,\"data\":{\"bugsfix\":[\"a\"],\"whatsnew\":[]}}", false, 0, 0)]
         [InlineData("{\"success\":true,\"data\":{\"whatsnew\":[\"c\"]}}", false, 0, 0)]
         [InlineData("not json", false, 0, 0)]

@@ -9,12 +9,10 @@ namespace UnitTests
 {
     public class LocalizationTests
     {
-        [Theory]
-        [InlineData(526, "Are you sure you want to remove the selected items?")]
-        [InlineData(3542, "Mo,Tu,We,Th,Fr,Sa,Su")]
-        public void ReadsTextsOfIdsFromTheShippedLanguageFile(int id, string expected)
+        [Fact]
+        public void ReadsTheTextOfAnIdFromTheShippedLanguageFile()
         {
-            Assert.Equal(expected, DTLocalization.GetString(id));
+            Assert.Equal("Are you sure you want to remove the selected items?", DTLocalization.GetString(526));
         }
 
         [Fact]

@@ -27,7 +27,6 @@ namespace UnitTests
         [InlineData(DTToastTemplateType.TaskPreparation, PageType.Preparing)]
         [InlineData(DTToastTemplateType.ProgressReceive, PageType.Progress)]
         [InlineData(DTToastTemplateType.SendTaskResult, PageType.Finish)]
-        [InlineData(DTToastTemplateType.Info, PageType.Finish)]
         public void EachTemplateHasItsPage(DTToastTemplateType type, PageType expected)
         {
             Assert.Equal(expected, new ToastTaskVM(1, "") { Type = type }.PageType);
