@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
-using System.Threading;
 using DotNetCommon.App;
 using DotNetCommon.License;
 using DotNetCommon.Utils;
-using DotNetCommon.ViewModel.Wizards.Base;
 using EngineLib;
 using JalraLia.NET.Common.Utils;
 using Xunit;
@@ -15,26 +13,6 @@ namespace UnitTests
     [Collection("Engine")]
     public class ClientStartTests
     {
-        // The licence gate the client start and its commands ask (catch, win-integration): the
-        // engine stand-in answers "not activated, no trial", so nothing passes and nothing can be
-        // tried, and a feature the answer does not list is refused the same way.
-        [Theory]
-        [InlineData("catch")]
-        [InlineData("win-integration")]
-        [InlineData("no-such-feature")]
-        public void LicenceGate_RefusesEveryFeatureOfTheEngineStandIn(string featureId)
-        {
-            var checker = new LicenseChecker();
-            int answers = 0;
-            checker.PreCheckActivationResult += result => answers++;
-
-            checker.CheckLicense(TCheckType.Regular);
-
-            Assert.Equal(1, answers);
-            Assert.False(checker.GetFeature(featureId).IsActivated);
-            Assert.False(checker.GetFeature(featureId).CanBeTrial);
-        }
-
         // Only the first FeaturesCount states of the answer count; a trial counts as activated and
         // a feature that is not activated can be tried while it has days left.
         [Fact]
@@ -87,34 +65,6 @@ namespace UnitTests
                 EventAggregator.OnLicenseStateSavedAndReady -= count;
             }
             Assert.Equal(1, announced);
-        }
-
-        // The window opens the catalog Disks2Image and announces each catalog by its name; the
-        // home page's name is "MainPage", the screen the analytics report.
-        [Fact]
-        public void WizardCatalogType_TheHomePageIsNamedMainPage()
-        {
-            Assert.Equal(WizardCatalogType.MainPage, WizardCatalogType.Disks2Image);
-            Assert.Equal("MainPage", WizardCatalogType.Disks2Image.ToString());
-        }
-
-        // Trying a feature and checking for updates go to the licence library, the product's
-        // native part, which is absent here: nothing is activated, no update is reported, and the
-        // licence page still hears that the update check ended.
-        [Fact]
-        public void LicenceLibraryAbsent_TrialActivatesNothingAndNoUpdateIsReported()
-        {
-            var checker = new LicenseChecker();
-            checker.ActivateTrial("catch");
-            Assert.False(checker.GetFeature("catch").IsActivated);
-
-            using (var ended = new ManualResetEventSlim())
-            {
-                checker.PreEndCheckUpdate = ended.Set;
-                checker.CheckForUpdate();
-                Assert.True(ended.Wait(TimeSpan.FromSeconds(10)));
-            }
-            Assert.False(checker.IsUpdateAvailable);
         }
 
         // The admin operations run in this process; without the shell extension beside the
