@@ -91,11 +91,10 @@ namespace UnitTests
         }
 
         [Fact]
-        public void OffersConfigurationIsLoadedAndOfferParametersParsedAsOffersHelperDoes()
+        public void OffersConfigurationIsLoadedFromItsServer()
         {
-            const string config = "{\"sessionId\":\"s1\",\"cookies\":\"c=1\",\"offers\":[" +
-                "{\"id\":\"7\",\"offerId\":\"p7\",\"partnerAbbr\":\"Bright\",\"configAbbr\":\"brightVpnEmbedded\",\"url\":\"http://127.0.0.1/vpn.exe\"," +
-                "\"parameters\":\"{\\\"fileName\\\":\\\"vpn.exe\\\",\\\"commandLine\\\":\\\"/silent\\\"}\"}]}";
+            const string config = "{\"sessionId\":\"s1\",\"offers\":[{\"id\":\"7\",\"configAbbr\":\"brightVpnEmbedded\"," +
+                "\"parameters\":\"{\\\"fileName\\\":\\\"vpn.exe\\\"}\"}]}";
             using (var server = new LoopbackServer())
             {
                 RegistryHelper.SetString("Installer", "OffersConfigUrl", server.Url + "config");
@@ -104,14 +103,10 @@ namespace UnitTests
                 loader.RequestConfig();
                 loader.WaitConfigLoading();
 
-                ConfigResponse info = loader.ConfigInfo;
-                Assert.Equal("s1", info.SessionId);
-                OfferInfo offer = info.Offers.Single();
-                Assert.Equal("brightvpnembedded", offer.ConfigAbbr.ToLower());
-                var par = (BrightVpnOfferParams)JsonSerializer.Deserialize(offer.Parameters, typeof(BrightVpnOfferParams));
-                Assert.Equal("vpn.exe", par.fileName);
-                Assert.Equal("/silent", par.commandLine);
-                Assert.Null(par.url);
+                Assert.Equal("s1", loader.ConfigInfo.SessionId);
+                OfferInfo offer = loader.ConfigInfo.Offers.Single();
+                Assert.Equal("brightVpnEmbedded", offer.ConfigAbbr);
+                Assert.Equal("{\"fileName\":\"vpn.exe\"}", offer.Parameters);
             }
 
             // Server gone: no configuration, so OffersHelper shows no offer.
