@@ -5,8 +5,8 @@ using DotNetCommon.Structs;
 namespace DotNetCommon.Utils
 {
     /// <summary>
-    /// Application-wide events between view models that do not know each other. Each event has a
-    /// Fire method that raises it for every subscriber; firing with no subscriber does nothing.
+    /// Application-wide events between view models that do not know each other. A Fire method
+    /// raises its event for every subscriber; firing with no subscriber does nothing.
     /// Partial: the wizard events that carry a DTWizardBase live beside the wizard framework.
     /// </summary>
     public static partial class EventAggregator
@@ -33,8 +33,6 @@ namespace DotNetCommon.Utils
 
         public static void FireRecheckWinIntegration() { OnRecheckWinIntegration?.Invoke(); }
 
-        public static void FireRecheckCatchShellIntegration() { OnRecheckCatchShellIntegration?.Invoke(); }
-
         public static void FireUpdateIsAvailable() { OnUpdateIsAvailable?.Invoke(); }
 
         public static void FireLicenseStateSavedAndReady() { OnLicenseStateSavedAndReady?.Invoke(); }
@@ -49,7 +47,5 @@ namespace DotNetCommon.Utils
         public static void FireNetworkDevicePageChanged(NetworkDevice device) { OnNetworkDevicePageChanged?.Invoke(device); }
 
         public static void FireNetworkDevicePageClosed(NetworkDevice device) { OnNetworkDevicePageClosed?.Invoke(device); }
-
-        public static void FireNetworkDeviceStoppedBrowsing(NetworkDevice device) { OnNetworkDeviceStoppedBrowsing?.Invoke(device); }
     }
 }

@@ -23,9 +23,5 @@ namespace DotNetCommon.Utils
         public static void FireWizardTabMoveBack(DTWizardBase wizard) { OnWizardTabMoveBack?.Invoke(wizard); }
 
         public static void FireWritableRomCreationFinished(DTWizardBase wizard, bool cancelled, int result) { OnWritableRomCreationFinished?.Invoke(wizard, cancelled, result); }
-
-        public static void FireCreateTrueCryptFinished(string path, int result) { OnCreateTrueCryptFinished?.Invoke(path, result); }
-
-        public static void FireCreateVHDFinished(string path, int result) { OnCreateVHDFinished?.Invoke(path, result); }
     }
 }
