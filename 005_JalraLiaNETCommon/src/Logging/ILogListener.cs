@@ -5,12 +5,5 @@ namespace JalraLia.NET.Common.Logging
     /// </summary>
     public interface ILogListener
     {
-        /// <returns>0 on success, otherwise an error code.</returns>
-        int Start();
-
-        /// <returns>0 on success, otherwise an error code.</returns>
-        int Stop();
-
-        bool GetIsLogging();
     }
 }
