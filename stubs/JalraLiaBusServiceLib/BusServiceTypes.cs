@@ -63,7 +63,6 @@ namespace JalraLiaBusServiceLib
         void RefreshDevices();
         void StartBrowse(string deviceId);
         void FinishBrowse(string deviceId);
-        bool IsBrowsing(string deviceId);
         int BackupTaskCount { get; }
         TBackupTaskInfo GetBackupTask(int index);
         void SetBackupTask(TBackupTaskInfo task);

@@ -1,5 +1,5 @@
 // Stand-in for the bus service's network device manager COM object: the program creates this
-// plain class in its place. Devices, browse sessions and backup task records live in memory.
+// plain class in its place. Devices and backup task records live in memory.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,7 +9,6 @@ namespace JalraLiaBusServiceLib
     public class NetworkDeviceManager : INetworkDeviceManager
     {
         private readonly List<TNetworkDeviceInfo> _devices = new List<TNetworkDeviceInfo>();
-        private readonly HashSet<string> _browsing = new HashSet<string>();
         private readonly List<TBackupTaskInfo> _tasks = new List<TBackupTaskInfo>();
 
         public EFTServiceStatus ServiceStatus { get; set; } = EFTServiceStatus.efsStarted;
@@ -59,18 +58,12 @@ namespace JalraLiaBusServiceLib
             {
                 if (!_devices.Any(d => d.Id == deviceId))
                     throw new ArgumentException("Unknown device " + deviceId);
-                _browsing.Add(deviceId);
             }
         }
 
         public void FinishBrowse(string deviceId)
         {
-            lock (_devices) _browsing.Remove(deviceId);
-        }
-
-        public bool IsBrowsing(string deviceId)
-        {
-            lock (_devices) return _browsing.Contains(deviceId);
+            // A browse session keeps nothing here.
         }
 
         public int BackupTaskCount
