@@ -90,8 +90,6 @@ namespace EngineLib
     {
         string Name { get; set; }
         bool IsFolder { get; }
-        /// <summary>The folder holding this item; null for items in the root.</summary>
-        ITreeItem Parent { get; }
         void GetImageInfo(out IImageInfo info);
         /// <summary>The items of a folder; null for an image.</summary>
         void GetChildren(out ITreeItems items);

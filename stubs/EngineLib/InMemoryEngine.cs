@@ -93,20 +93,18 @@ namespace EngineLib
         private readonly ImageInfo _info;
         private readonly TreeItems _children;
 
-        public TreeItem(string name, bool isFolder, TreeItem parent)
+        public TreeItem(string name, bool isFolder)
         {
             Name = name;
             IsFolder = isFolder;
-            Parent = parent;
             if (isFolder)
-                _children = new TreeItems(this);
+                _children = new TreeItems();
             else
                 _info = new ImageInfo();
         }
 
         public string Name { get; set; }
         public bool IsFolder { get; }
-        public ITreeItem Parent { get; }
 
         public void GetImageInfo(out IImageInfo info) { info = _info; }
 
@@ -115,10 +113,7 @@ namespace EngineLib
 
     internal class TreeItems : ITreeItems
     {
-        private readonly TreeItem _owner;
         private readonly List<TreeItem> _items = new List<TreeItem>();
-
-        public TreeItems(TreeItem owner) { _owner = owner; }
 
         public int Count { get { return _items.Count; } }
 
@@ -163,7 +158,7 @@ namespace EngineLib
 
         public void AddFolder(string name, out ITreeItem folder)
         {
-            var item = new TreeItem(name, true, _owner);
+            var item = new TreeItem(name, true);
             _items.Add(item);
             folder = item;
         }
@@ -172,7 +167,7 @@ namespace EngineLib
         {
             string unique;
             GetUniqueName(System.IO.Path.GetFileNameWithoutExtension(path), out unique);
-            var added = new TreeItem(unique, false, _owner);
+            var added = new TreeItem(unique, false);
             IImageInfo info;
             added.GetImageInfo(out info);
             info.Path = path;
@@ -188,7 +183,7 @@ namespace EngineLib
 
         internal TreeItem AddEmpty()
         {
-            var item = new TreeItem("", false, _owner);
+            var item = new TreeItem("", false);
             _items.Add(item);
             return item;
         }
@@ -196,7 +191,7 @@ namespace EngineLib
 
     internal class ImageCatalog : IImageCatalog
     {
-        private readonly TreeItems _root = new TreeItems(null);
+        private readonly TreeItems _root = new TreeItems();
 
         public void GetRootFolder(out ITreeItems items) { items = _root; }
 
