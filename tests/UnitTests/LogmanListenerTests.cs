@@ -17,6 +17,22 @@ namespace UnitTests
         }
 
         [Fact]
+        public void StartsQueriesAndStopsASession()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "LogmanListenerTests");
+            Directory.CreateDirectory(folder);
+            var listener = new LogmanListener("UnitTests " + Guid.NewGuid().ToString("N"), Guid.NewGuid().ToString("B"),
+                false, folder);
+
+            Assert.False(listener.GetIsLogging());
+            Assert.Equal(0, listener.Start());
+            Assert.True(listener.GetIsLogging());
+            Assert.True(File.Exists(listener.TraceFilePath));
+            Assert.Equal(0, listener.Stop());
+            Assert.False(listener.GetIsLogging());
+        }
+
+        [Fact]
         public void StartWithoutAFolderFails()
         {
             var listener = new LogmanListener("UnitTests " + Guid.NewGuid().ToString("N"), Guid.NewGuid().ToString("B"));
