@@ -127,30 +127,9 @@ namespace JalraLia.NET.Common.View.SecondaryWindows.DTMessageBox
             return msgBox.WindowResult;
         }
 
-        public static MessageBoxResult Show(Window owner, string text, string title, MessageBoxButton button, MessageBoxImage icon)
-        {
-            return Show(owner, text, title, button, icon, null);
-        }
-
-        public static MessageBoxResult Show(Window owner, string text, string title, MessageBoxButton button)
-        {
-            return Show(owner, text, title, button, MessageBoxImage.None, null);
-        }
-
-        public static MessageBoxResult Show(Window owner, string text, MessageBoxButton button,
-            MessageBoxImage icon, string btnOkText = null)
-        {
-            return Show(owner, text, null, button, icon, btnOkText);
-        }
-
         public static MessageBoxResult Show(string text, string title, MessageBoxButton button, MessageBoxImage icon)
         {
             return Show(DefaultOwner, text, title, button, icon, null);
-        }
-
-        public static MessageBoxResult Show(string text, string title, MessageBoxButton button)
-        {
-            return Show(DefaultOwner, text, title, button, MessageBoxImage.None, null);
         }
 
         public static MessageBoxResult Show(string text, string title, MessageBoxButton button,
@@ -163,16 +142,6 @@ namespace JalraLia.NET.Common.View.SecondaryWindows.DTMessageBox
             string btnOkText = null, bool btnOkIsUac = false, MessageBoxResult defResult = MessageBoxResult.None)
         {
             return Show(DefaultOwner, text, null, button, icon, btnOkText, btnOkIsUac, 0.0, defResult);
-        }
-
-        public static MessageBoxResult Show(string text, MessageBoxButton button)
-        {
-            return Show(DefaultOwner, text, null, button, MessageBoxImage.None, null);
-        }
-
-        public static MessageBoxResult Show(string text)
-        {
-            return Show(DefaultOwner, text, null, MessageBoxButton.OK, MessageBoxImage.None, null);
         }
 
         /// <summary>The main window when it is shown; a box without an owner is centred on the screen.</summary>
