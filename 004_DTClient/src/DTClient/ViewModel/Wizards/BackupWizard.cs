@@ -20,10 +20,6 @@ namespace DTClient.ViewModel.Wizards
             BackupTask = new BackupTaskRecord();
         }
 
-        public NetworkDevice? NetworkDevice { get; private set; }
-        public BackupItem BackupItem { get; private set; }
-        public NetworkBackupItem NetworkBackupItem { get; private set; }
-
         /// <summary>
         /// The task the pages edit.
         /// </summary>
@@ -31,17 +27,12 @@ namespace DTClient.ViewModel.Wizards
 
         public void SetNetworkDevice(NetworkDevice device)
         {
-            NetworkDevice = device;
             BackupTask.SetDevice(device);
-            OnPropertyChanged("NetworkDevice");
         }
 
         public void SetBackupItem(BackupItem backupItem)
         {
-            BackupItem = backupItem;
-            NetworkBackupItem = null;
             BackupTask = BackupTaskRecord.FromItem(backupItem);
-            OnPropertyChanged("BackupItem");
         }
 
         /// <summary>
@@ -51,10 +42,7 @@ namespace DTClient.ViewModel.Wizards
         {
             if (backupItem == null)
                 return false;
-            NetworkBackupItem = backupItem;
-            BackupItem = null;
             BackupTask = BackupTaskRecord.FromItem(backupItem);
-            OnPropertyChanged("NetworkBackupItem");
             return true;
         }
 
