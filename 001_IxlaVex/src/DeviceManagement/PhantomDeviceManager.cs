@@ -14,6 +14,7 @@ namespace DeviceManagement
 		private const uint DEVPROP_TYPE_STRING = 18;
 		private const uint ERROR_NOT_ENOUGH_MEMORY = 8;
 		private const uint ERROR_NO_SYSTEM_RESOURCES = 1450;
+		private const uint CR_NO_SUCH_DEVNODE = 0x0000000D;
 
 		[DllImport("setupapi.dll", CharSet = CharSet.Unicode, SetLastError = true)]
 		static extern nint SetupDiGetClassDevs(nint ClassGuid, [MarshalAs(UnmanagedType.LPWStr)] string Enumerator, nint hwndParent, uint Flags);
@@ -39,10 +40,13 @@ namespace DeviceManagement
 		[DllImport("setupapi.dll", CharSet = CharSet.Unicode, SetLastError = true)]
 		static extern bool SetupUninstallOEMInf(string InfFileName, uint Flags, nint Reserved);
 
+		[DllImport("cfgmgr32.dll")]
+		static extern uint CM_Get_DevNode_Status(out uint pulStatus, out uint pulProblemNumber, uint dnDevInst, uint ulFlags);
+
 
 
 		[DllImport("setupapi.dll", SetLastError = true)]
-		static extern bool SetupDiSetClassInstallParams(nint DeviceInfoSet, ref SP_DEVINFO_DATA DeviceInfoData, ref SP_CLASSINSTALL_HEADER ClassInstallParams, uint ClassInstallParamsSize);
+		static extern bool SetupDiSetClassInstallParams(nint DeviceInfoSet, ref SP_DEVINFO_DATA DeviceInfoData, ref SP_REMOVEDEVICE_PARAMS ClassInstallParams, uint ClassInstallParamsSize);
 		[DllImport("setupapi.dll", SetLastError = true)]
 		static extern bool SetupDiCallClassInstaller(uint InstallFunction, nint DeviceInfoSet, ref SP_DEVINFO_DATA DeviceInfoData);
 		[DllImport("setupapi.dll", SetLastError = true)]
@@ -162,9 +166,8 @@ namespace DeviceManagement
 				// profiles.
 				rdparams.HwProfile = 0;
 
-				// Only the header is passed by ref while the size given is that of
-				// SP_REMOVEDEVICE_PARAMS, so the Scope and HwProfile fields never reach the call.
-				if (SetupDiSetClassInstallParams(deviceInfoSet, ref deviceInfoData, ref hdr, (uint)Marshal.SizeOf(rdparams)))
+				// The whole remove-params struct is passed, so Scope and HwProfile reach the call.
+				if (SetupDiSetClassInstallParams(deviceInfoSet, ref deviceInfoData, ref rdparams, (uint)Marshal.SizeOf(rdparams)))
 				{
 					if (SetupDiCallClassInstaller(DIF_REMOVE, deviceInfoSet, ref deviceInfoData))
 					{
@@ -242,6 +245,11 @@ namespace DeviceManagement
 					// false.
 					while (SetupDiEnumDeviceInfo(deviceInfoSet, i++, ref deviceInfoData))
 					{
+						// An attached device has a devnode; only those without one are phantoms.
+						if (CM_Get_DevNode_Status(out _, out _, deviceInfoData.DevInst, 0) != CR_NO_SUCH_DEVNODE)
+						{
+							continue;
+						}
 						switch (JalraLiaUninstallDeviceInfo(hNewdev, deviceInfoSet, ref deviceInfoData))
 						{
 							case VirtualScsiStatus.VIRTUAL_SCSI_INSUFFICIENT_RESOURCES:

@@ -326,7 +326,7 @@ namespace FileAssociation
 				{
 					if (newKey == null)
 					{
-						Registry.ClassesRoot.CreateSubKey(fileExt);
+						Registry.ClassesRoot.CreateSubKey(fileExt)?.Dispose();
 						return false;
 					}
 					return newKey.GetValue("")?.ToString() == FILE_ASSOCIATION_PROG_ID;

@@ -76,6 +76,21 @@ namespace IxlaVex.Utils
                 {
                     return;
                 }
+                // The duplicate is lowered to medium integrity before the process starts on it.
+                if (!NativeMethod.ConvertStringSidToSid("S-1-16-8192", out pIntegritySid))
+                {
+                    return;
+                }
+                TOKEN_MANDATORY_LABEL tml = new TOKEN_MANDATORY_LABEL();
+                tml.Label.Attributes = NativeMethod.SE_GROUP_INTEGRITY;
+                tml.Label.Sid = pIntegritySid;
+                int tmlSize = Marshal.SizeOf(tml) + NativeMethod.GetLengthSid(pIntegritySid);
+                tokenInformation = Marshal.AllocHGlobal(tmlSize);
+                Marshal.StructureToPtr(tml, tokenInformation, false);
+                if (!NativeMethod.SetTokenInformation(shellProcessToken, NativeMethod.TOKEN_INFORMATION_CLASS.TokenIntegrityLevel, tokenInformation, tmlSize))
+                {
+                    return;
+                }
 
                 STARTUPINFO Startup = new STARTUPINFO
                 {
@@ -90,7 +105,7 @@ namespace IxlaVex.Utils
                          CreationFlags.Default,
                          IntPtr.Zero,
                          null,
-                         ref si,
+                         ref Startup,
                          out pi);
             }
             finally
@@ -208,7 +223,7 @@ namespace IxlaVex.Utils
         {
             try
             {
-                var process = new System.Diagnostics.Process()
+                using var process = new System.Diagnostics.Process()
                 {
                     StartInfo = new System.Diagnostics.ProcessStartInfo
                     {
@@ -400,7 +415,7 @@ namespace IxlaVex.Utils
         {
             try
             {
-                var process = Process.Start(new ProcessStartInfo
+                using var process = Process.Start(new ProcessStartInfo
                 {
                     FileName = "wmic.exe",
                     Arguments = "csproduct get uuid",
@@ -414,6 +429,7 @@ namespace IxlaVex.Utils
                     // 36-character UUID becomes 32 characters.
                     var match = Regex.Match(process.StandardOutput.ReadToEnd(),
                         "[0-9A-F]{8}-[0-9A-F]{4}-[0-9A-F]{4}-[0-9A-F]{4}-[0-9A-F]{12}");
+                    process.WaitForExit();
                     if (match.Success)
                     {
                         string id = match.Value.Replace("-", "");
