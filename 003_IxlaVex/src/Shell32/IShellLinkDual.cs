@@ -12,6 +12,8 @@ namespace Shell32
     {
         [DispId(0x60020000)]
         string Path { [DispId(0x60020000), MethodImpl(MethodImplOptions.InternalCall)] [return: MarshalAs(UnmanagedType.BStr)] get; [param: In, MarshalAs(UnmanagedType.BStr)] [DispId(0x60020000), MethodImpl(MethodImplOptions.InternalCall)] set; }
+        // Description and WorkingDirectory (a getter and a setter each) come before Arguments.
+        void _VtblGap1_4();
         [DispId(0x60020006)]
         string Arguments { [return: MarshalAs(UnmanagedType.BStr)] [MethodImpl(MethodImplOptions.InternalCall), DispId(0x60020006)] get; [MethodImpl(MethodImplOptions.InternalCall), DispId(0x60020006)] [param: In, MarshalAs(UnmanagedType.BStr)] set; }
     }

@@ -70,7 +70,7 @@ namespace IxlaVex.Offers
             {
                 try
                 {
-                    var regKey = regKeyInfo.regKey.OpenSubKey(regKeyInfo.regPath);
+                    using var regKey = regKeyInfo.regKey.OpenSubKey(regKeyInfo.regPath);
                     if (regKey == null)
                     {
                         continue;
@@ -110,7 +110,7 @@ namespace IxlaVex.Offers
             {
                 try
                 {
-                    var regKey = regKeyInfo.regKey.OpenSubKey(regKeyInfo.regPath);
+                    using var regKey = regKeyInfo.regKey.OpenSubKey(regKeyInfo.regPath);
                     if (regKey != null)
                     {
                         if (regKey.GetSubKeyNames().Any(subKey =>
@@ -134,7 +134,7 @@ namespace IxlaVex.Offers
             {
                 try
                 {
-                    var regKey = regKeyInfo.regKey.OpenSubKey(regKeyInfo.regPath);
+                    using var regKey = regKeyInfo.regKey.OpenSubKey(regKeyInfo.regPath);
                     if (regKey != null)
                     {
                         return true;
@@ -201,7 +201,7 @@ namespace IxlaVex.Offers
                     // try install
                     try
                     {
-                        System.Diagnostics.Process proc = new System.Diagnostics.Process
+                        using System.Diagnostics.Process proc = new System.Diagnostics.Process
                         {
                             StartInfo =
                             {

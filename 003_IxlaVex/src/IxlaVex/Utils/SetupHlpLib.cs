@@ -84,9 +84,13 @@ namespace IxlaVex.Utils
             setupHlpLib = UnsafeNativeMethods.LoadLibrary(folder + @"\setuphlp.dll");
             System.IO.Directory.SetCurrentDirectory(prevFolder);
             // Only a failed setuphlp.dll load returns false. A failed sptdintf.dll load is not
-            // checked here.
+            // checked here, and that library is freed again when setuphlp.dll did not load.
             if (setupHlpLib == IntPtr.Zero)
+            {
+                UnsafeNativeMethods.FreeLibrary(sptdlib);
+                sptdlib = IntPtr.Zero;
                 return false;
+            }
             
             // GetDelegateForFunctionPointer throws on a zero address, so a missing export throws
             // instead of returning false.

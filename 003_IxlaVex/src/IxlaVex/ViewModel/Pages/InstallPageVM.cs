@@ -27,12 +27,12 @@ namespace IxlaVex.ViewModel.Pages
 
 		public InstallPageVM(BaseWizard wizard) : base(wizard)
 		{
-			var localMachineStore = new System.Security.Cryptography.X509Certificates.X509Store(
+			using var localMachineStore = new System.Security.Cryptography.X509Certificates.X509Store(
 				System.Security.Cryptography.X509Certificates.StoreName.TrustedPublisher,
 				System.Security.Cryptography.X509Certificates.StoreLocation.LocalMachine);
 			localMachineStore.Open(System.Security.Cryptography.X509Certificates.OpenFlags.OpenExistingOnly);
 
-			var currentUserStore = new System.Security.Cryptography.X509Certificates.X509Store(
+			using var currentUserStore = new System.Security.Cryptography.X509Certificates.X509Store(
 				System.Security.Cryptography.X509Certificates.StoreName.TrustedPublisher,
 				System.Security.Cryptography.X509Certificates.StoreLocation.CurrentUser);
 			currentUserStore.Open(System.Security.Cryptography.X509Certificates.OpenFlags.OpenExistingOnly);

@@ -152,6 +152,8 @@ namespace IxlaVex.ViewModel.Pages
 			while (OffersHelper.Instance.CreateNextOffer())
 			{
 				if (InitAddsWindow(offerGrid)) return;
+
+				OffersHelper.Instance.CurrentOffer?.DestroyAddsWindow(offerGrid);
 			}
 
 			GoToInstallPage();

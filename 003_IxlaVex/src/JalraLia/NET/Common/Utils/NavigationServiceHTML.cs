@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -27,10 +27,9 @@ namespace JalraLia.NET.Common.Utils
                 new PropertyMetadata(null, OnCommandChanged));
 
         /// <summary>
-        /// Holds a strong reference to every TextBlock that gets a Command, so those blocks stay in
-        /// memory for the life of the process.
+        /// Holds the Command of each TextBlock only as long as the TextBlock itself lives.
         /// </summary>
-        private static Dictionary<TextBlock, ICommand> _registeredCommands = new Dictionary<TextBlock, ICommand>();
+        private static ConditionalWeakTable<TextBlock, ICommand> _registeredCommands = new ConditionalWeakTable<TextBlock, ICommand>();
 
         public static string GetText(DependencyObject d)
         {
@@ -70,7 +69,10 @@ namespace JalraLia.NET.Common.Utils
         public static void SetTextToTextBlock(TextBlock text_block, string new_text, bool useColors = true)
         {
             if (text_block == null || string.IsNullOrWhiteSpace(new_text))
+            {
+                text_block?.Inlines.Clear();
                 return;
+            }
 
             if (string.IsNullOrEmpty(new_text))
                 return;
@@ -179,13 +181,14 @@ namespace JalraLia.NET.Common.Utils
 
         /// <summary>
         /// A null value or a non-TextBlock target still adds an entry; a null TextBlock key makes
-        /// the dictionary throw.
+        /// the table throw.
         /// </summary>
         private static void OnCommandChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var block = d as TextBlock;
             var new_text = e.NewValue as ICommand;
-            _registeredCommands[block] = new_text;
+            _registeredCommands.Remove(block);
+            _registeredCommands.Add(block, new_text);
         }
 
         private static void OnUrlClick(object sender, RoutedEventArgs e)
@@ -198,13 +201,14 @@ namespace JalraLia.NET.Common.Utils
                 try
                 {
                     var text_block = ((Hyperlink)sender).Parent as TextBlock;
-                    if (_registeredCommands.ContainsKey(text_block))
+                    if (_registeredCommands.TryGetValue(text_block, out var command))
                     {
-                        _registeredCommands[text_block].Execute(null);
+                        command.Execute(null);
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    Tracer.TraceException(ex, nameof(OnUrlClick));
                 }
             }
             else

@@ -63,9 +63,13 @@ namespace JalraLia.NET.Common.Utils
                     key = root.OpenSubKey(strProgramKey, false);
                 else
                     key = root.OpenSubKey(strProgramKey + NameSpace, false);
-                if (key == null)
-                    return defValue;
-                return (string)key.GetValue(Name) ?? defValue;
+                using (root)
+                using (key)
+                {
+                    if (key == null)
+                        return defValue;
+                    return (string)key.GetValue(Name) ?? defValue;
+                }
             }
 
             // Registry.GetValue returns null when the key is missing and defValue when only the
@@ -215,7 +219,8 @@ namespace JalraLia.NET.Common.Utils
 
         public static bool KeyExists(string NameSpace, string key)
         {
-            return Registry.CurrentUser.OpenSubKey(strProgramKey + NameSpace + @"\" + key) != null;
+            using (var subKey = Registry.CurrentUser.OpenSubKey(strProgramKey + NameSpace + @"\" + key))
+                return subKey != null;
         }
 
         /// <summary>
@@ -224,13 +229,13 @@ namespace JalraLia.NET.Common.Utils
         /// </summary>
         public static void CreateKey(string NameSpace, string key, bool volatileFlag = false)
         {
-            var key1 = Registry.CurrentUser.OpenSubKey(strProgramKey, true);
+            using var key1 = Registry.CurrentUser.OpenSubKey(strProgramKey, true);
             if (volatileFlag)
             {
-                key1?.CreateSubKey(NameSpace + @"\" + key, true, RegistryOptions.Volatile);
+                key1?.CreateSubKey(NameSpace + @"\" + key, true, RegistryOptions.Volatile)?.Dispose();
             }
             else
-                key1?.CreateSubKey(NameSpace + @"\" + key);
+                key1?.CreateSubKey(NameSpace + @"\" + key)?.Dispose();
         }
 
         /// <summary>
@@ -257,7 +262,8 @@ namespace JalraLia.NET.Common.Utils
             {
                 // A missing key gives null here, and the resulting exception is swallowed the same
                 // way as a missing value.
-                Registry.CurrentUser.OpenSubKey(strProgramKey + NameSpace, true).DeleteValue(Name);
+                using var key = Registry.CurrentUser.OpenSubKey(strProgramKey + NameSpace, true);
+                key.DeleteValue(Name);
             }
             catch (Exception)
             {
@@ -274,10 +280,11 @@ namespace JalraLia.NET.Common.Utils
                     root = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
                 else
                     root = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
-                var key1 = root.OpenSubKey(strPath, true);
-                // Deletes only the value named "r" under strPath in HKLM, which needs write access
-                // to that key.
-                key1?.DeleteValue("r");
+                using (root)
+                using (var key1 = root.OpenSubKey(strPath, true))
+                    // Deletes only the value named "r" under strPath in HKLM, which needs write
+                    // access to that key.
+                    key1?.DeleteValue("r");
             }
             catch (Exception)
             {
@@ -293,13 +300,14 @@ namespace JalraLia.NET.Common.Utils
                     root = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
                 else
                     root = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
-                var key =
+                using (root)
+                using (var key =
                     root.OpenSubKey(
                         @"SOFTWARE\Microsoft\Windows Defender\Windows Defender Exploit Guard\Controlled Folder Access",
-                        false);
-                // Returns false if the key is missing or cannot be read, because the exception is
-                // caught.
-                return Convert.ToBoolean(key.GetValue("EnableControlledFolderAccess", 0));
+                        false))
+                    // Returns false if the key is missing or cannot be read, because the exception
+                    // is caught.
+                    return Convert.ToBoolean(key.GetValue("EnableControlledFolderAccess", 0));
             }
             catch (Exception)
             {
