@@ -56,6 +56,9 @@ namespace UnitTests
             task.DailyAtText = "21:00";
             task.Days = 0;
             Assert.Equal("Every day at 21:00", new NetworkBackupItem(task.ToTask()).DisplayFrequency);
+            task.DailyAtText = "0:00";
+            Assert.Equal("Every day at 00:00", new NetworkBackupItem(task.ToTask()).DisplayFrequency);
+            task.DailyAtText = "21:00";
 
             task.Days = 1;
             Assert.Equal(DayOfWeek.Monday, new NetworkBackupItem(task.ToTask()).StartDateTime.DayOfWeek);

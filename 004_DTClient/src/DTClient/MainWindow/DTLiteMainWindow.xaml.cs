@@ -404,7 +404,7 @@ namespace DTClient.MainWindow
                         // 4294967295 bytes / 1024 / 1024 = 4095.99…, which truncates to 4095.
                         if(((int)mem == 4095) || ((int)mem == 0))
                         {
-                            RegistryKey root = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Control\Class\{4d36e968-e325-11ce-bfc1-08002be10318}");
+                            using RegistryKey root = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Control\Class\{4d36e968-e325-11ce-bfc1-08002be10318}");
                             try
                             {
                                 string[] keys = root.GetSubKeyNames();

@@ -896,7 +896,7 @@ namespace DTClient.MainWindow
             }
             // Opening another device while a device page is shown disconnects from the old one
             // first; reopening the same device keeps its connection.
-            if (CurrentContent.Equals(NetDeviceListHost.View))
+            if (Equals(CurrentContent, NetDeviceListHost.View))
             {
                 if (NetDeviceListHost.Model.CurrentDeviceFilesVM != null)
                 {

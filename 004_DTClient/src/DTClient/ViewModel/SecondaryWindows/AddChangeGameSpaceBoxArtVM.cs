@@ -65,8 +65,8 @@ namespace DTClient.ViewModel.SecondaryWindows
                         DTMessageBox.Show(JalraLia.NET.Common.Localization.DTLocalization.GetString(9235), MessageBoxButton.OK, MessageBoxImage.Error);
                         return;
                     }
+                    using Bitmap bitmap = new Bitmap(dlg.FileName);
                     ImagePath = dlg.FileName;
-                    Bitmap bitmap = new Bitmap(ImagePath);
                     // A JPEG stays JPEG; anything else is re-encoded as PNG.
                     var format = System.Drawing.Imaging.ImageFormat.Png;
                     if (fi.Extension.ToLower() == ".jpg")
@@ -190,6 +190,8 @@ namespace DTClient.ViewModel.SecondaryWindows
                 if (Equals(_iconMedium, value)) return;
                 _iconMedium = value;
                 OnPropertyChanged(nameof(IconMedium));
+                OnPropertyChanged(nameof(IsIconPresent));
+                OnPropertyChanged(nameof(IcoMediumStretch));
             }
         }
         #endregion

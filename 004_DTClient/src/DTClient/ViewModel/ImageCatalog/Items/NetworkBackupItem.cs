@@ -135,8 +135,7 @@ namespace DTClient.ViewModel.ImageCatalog.Items
             {
                 string sourceStr;
                 sources.GetValue(i.ToString(), out sourceStr);
-                // Empty slots are skipped, but the separator check uses the index, so a skipped
-                // first slot leaves SourceName starting with "; ".
+                // Empty slots are skipped; the separator goes only between names added.
                 if (string.IsNullOrEmpty(sourceStr))
                     continue;
 
@@ -148,7 +147,7 @@ namespace DTClient.ViewModel.ImageCatalog.Items
                 source.GetValue("path", out sourcePath);
 
                 SourceList.Add(sourcePath);
-                if (i != 0)
+                if (SourceName != "")
                     SourceName += "; ";
                 SourceName += sourceName;
             }
@@ -184,7 +183,9 @@ namespace DTClient.ViewModel.ImageCatalog.Items
         {
             // dailyAt arrives in UTC milliseconds since midnight; adding the local offset and wrapping
             // into one day turns it into local time, e.g. 3600000 (01:00 UTC) at UTC+2 gives
-            // 10800000, 03:00, and at UTC-5 gives 72000000, 20:00.
+            // 10800000, 03:00, and at UTC-5 gives 72000000, 20:00. Whether a time is set is read
+            // before that, since local midnight wraps to 0.
+            bool hasDailyTime = dailyAt > 0;
             int utcOffset = (int)TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalMilliseconds;
             dailyAt = (dailyAt + utcOffset + 86400000) % 86400000;
 
@@ -211,7 +212,7 @@ namespace DTClient.ViewModel.ImageCatalog.Items
             }
 
             // A daily time without weekday bits is shown as every day at that time.
-            if (dailyAt > 0 && days == 0)
+            if (hasDailyTime && days == 0)
             {
                 DateTime time = DateTime.Today.AddMilliseconds(dailyAt);
                 DisplayFrequency = string.Format(DTLocalization.GetString(6555), time.ToString("HH:mm"));

@@ -157,7 +157,7 @@ namespace DTClient.ViewModel.Wizards.Pages
         /// </summary>
         private void BrowseFolder(DotNetCommon.BaseApp.CustomFolder folder)
         {
-            System.Windows.Forms.FolderBrowserDialog fbd = new System.Windows.Forms.FolderBrowserDialog();
+            using System.Windows.Forms.FolderBrowserDialog fbd = new System.Windows.Forms.FolderBrowserDialog();
 
             switch (folder)
             {

@@ -346,11 +346,15 @@ namespace DTClient.ViewModel.Wizards.Pages
             DotNetCommon.BaseApp.settings.SetInt("AddToIC", "", Convert.ToInt32(AddToIC));
 
             // Only for switching the tray agent off: when exit confirmation is enabled and the
-            // user does not answer Yes, the agent setting reverts to on before it is saved.
+            // user does not answer Yes, the agent setting reverts to on before it is saved, and
+            // Autorun (which the agent's setter follows) back to its stored value.
             if (Convert.ToBoolean(DotNetCommon.BaseApp.settings.GetInt("StartTrayAgent", "Config", 0)) != UseTrayAgent && UseTrayAgent == false)
             {
                 if ((bool)DotNetCommon.BaseApp.UserPreferencesManager.ConfirmExitTray != false && DTMessageBox.Show(string.Format(DTLocalization.GetString(6408), "DAEMON Tools Lite"), MessageBoxButton.YesNo, MessageBoxImage.Question, null, false, MessageBoxResult.None) != MessageBoxResult.Yes)
+                {
                     UseTrayAgent = true;
+                    Autorun = Convert.ToBoolean(DotNetCommon.BaseApp.settings.GetAutorun());
+                }
             }
             DotNetCommon.BaseApp.settings.SetInt("StartTrayAgent", "Config", Convert.ToInt32(UseTrayAgent));
 

@@ -504,14 +504,13 @@ namespace DTClient.ViewModel.Wizards.Pages
         {
             if (FileAssociationsChanged())
                 return true;
-            // These rules mirror the register or unregister decision. When the enabled state is
-            // unchanged, the catch option is not examined at all.
-            if (EnableShellExtensions == ShellUtils.IsShellExtensionsEnabled()) // no change
-                return false;
-            if (EnableShellExtensions && !ShellUtils.IsShellExtensionsRegistered()) // need reg
+            // These rules mirror the register or unregister decision. The enabled state's rules
+            // apply only when it changes; the catch option is examined after them either way.
+            bool shellExtensionsChanged = EnableShellExtensions != ShellUtils.IsShellExtensionsEnabled();
+            if (shellExtensionsChanged && EnableShellExtensions && !ShellUtils.IsShellExtensionsRegistered()) // need reg
                 return true;
             // Unregistering is needed only if catch mode does not still need the extension.
-            if (!EnableShellExtensions && !ShellUtils.IsCatchShellExtensionsEnabled() && ShellUtils.IsShellExtensionsRegistered())// need unreg
+            if (shellExtensionsChanged && !EnableShellExtensions && !ShellUtils.IsCatchShellExtensionsEnabled() && ShellUtils.IsShellExtensionsRegistered())// need unreg
                 return true;
             if (IsUseCatchShellExt == _isUseCatchShellExtOld)
                 return false;

@@ -263,6 +263,8 @@ namespace DTClient.ViewModel.Wizards.Pages
 
         public override bool Apply()
         {
+            // The password box is not bound, so its error is asked for here.
+            _ = this["Password"];
             if (!AllPropertiesValid)
             {
                 DTMessageBox.Show(DTLocalization.GetString(8510), MessageBoxButton.OK, MessageBoxImage.Error); // Some of the values are invalid.
