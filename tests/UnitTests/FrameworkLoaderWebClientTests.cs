@@ -30,6 +30,7 @@ namespace UnitTests
                 Assert.Equal("DTLiteInstaller 12.3.0", received.UserAgent);
                 Assert.Same(WebRequest.DefaultWebProxy, client.Request.Proxy);
                 Assert.Equal(10 * 60 * 1000, client.Request.Timeout);
+                Assert.True(ServicePointManager.SecurityProtocol.HasFlag(SecurityProtocolType.Tls12));
             }
         }
     }

@@ -22,6 +22,7 @@ namespace UnitTests
             [DoNotChangeViaReflectionClassMerging]
             public string Kept { get; set; }
             public List<Item> Items { get; set; } = new List<Item>();
+            public Dictionary<string, int> Limits { get; set; } = new Dictionary<string, int>();
         }
 
         [Fact]
@@ -30,7 +31,7 @@ namespace UnitTests
             var item = new Item { Id = 1, Name = "old" };
             var to = new Settings { Name = "old", Count = 1, Kept = "mine", Items = { item, new Item { Id = 3 } } };
             var added = new Item { Id = 2 };
-            var from = new Settings { Name = "new", Count = 2, Kept = "theirs", Items = { new Item { Id = 1, Name = "new" }, added } };
+            var from = new Settings { Name = "new", Count = 2, Kept = "theirs", Items = { new Item { Id = 1, Name = "new" }, added }, Limits = { ["size"] = 5 } };
 
             ReflectionHelper.CompareAndChangeValues(to, from);
 
@@ -40,6 +41,7 @@ namespace UnitTests
             Assert.Equal(new[] { item, added }, to.Items);
             Assert.Same(item, to.Items[0]);
             Assert.Equal("new", item.Name);
+            Assert.Equal(5, to.Limits["size"]);
         }
 
         [Fact]

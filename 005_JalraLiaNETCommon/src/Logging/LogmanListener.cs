@@ -206,10 +206,15 @@ namespace JalraLia.NET.Common.Logging
 		/// <returns></returns>
 		private int RunLogmanProcess(Process p)
 		{
-			p.Start();
-			// Waits with no timeout, so a hung logman blocks the caller.
-			p.WaitForExit();
-			return p.ExitCode;
+			using (p)
+			{
+				p.Start();
+				// The output is read to its end first, so logman never blocks on a full pipe. The
+				// wait has no timeout, so a hung logman blocks the caller.
+				p.StandardOutput.ReadToEnd();
+				p.WaitForExit();
+				return p.ExitCode;
+			}
 		}
 
 		#endregion

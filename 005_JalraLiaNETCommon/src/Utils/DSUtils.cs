@@ -202,6 +202,9 @@ namespace JalraLia.NET.Common.Utils
         [DllImport("user32.dll", SetLastError = true)]
         static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
 
+        [DllImport("gdi32.dll")]
+        static extern bool DeleteObject(IntPtr hObject);
+
         private const int WM_CLOSE = 0x0010;
 
         /// <summary>
@@ -321,7 +324,7 @@ namespace JalraLia.NET.Common.Utils
 
         /// <summary>
         /// This returns null for a missing file or a load error, and the error is only traced. The
-        /// GDI+ bitmap is disposed once the WPF source has been built.
+        /// GDI+ bitmap and its GDI handle are released once the WPF source has been built.
         /// </summary>
         public static BitmapSource GetImageSourceFromFile(string fileName)
         {
@@ -332,7 +335,14 @@ namespace JalraLia.NET.Common.Utils
                     using (var bitmap = (Bitmap)Bitmap.FromFile(fileName, useEmbeddedColorManagement: true))
                     {
                         IntPtr hBitmap = bitmap.GetHbitmap();
-                        return Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                        try
+                        {
+                            return Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                        }
+                        finally
+                        {
+                            DeleteObject(hBitmap);
+                        }
                     }
                 }
                 catch (Exception ex)

@@ -65,11 +65,10 @@ namespace JalraLia.NET.Common.Utils
                     continue;
                 }
 
-                if (pi.IsNonStringEnumerable())
+                if (pi.IsNonStringEnumerable() && typeof(IList).IsAssignableFrom(pi.PropertyType))
                 {
-                    // Any enumerable property that is not a string is cast to IList. An array or a
-                    // set that is not an IList throws here, and a null list throws inside the
-                    // merge.
+                    // A list property has its items merged; a null list throws inside the merge.
+                    // Other enumerables, such as dictionaries and sets, are copied as values.
                     var vto = (IList) pi.GetValue(to);
                     var vfrom = (IList) pi.GetValue(from);
 

@@ -133,7 +133,9 @@ namespace JalraLia.NET.Common.View
                 // When the resource is missing, Source keeps its previous image.
                 if (stream == null)
                     return;
-                DrawingGroup drawingGroup = converter.Read(stream.Stream);
+                DrawingGroup drawingGroup;
+                using (stream.Stream)
+                    drawingGroup = converter.Read(stream.Stream);
 
                 if (drawingGroup != null)
                 {

@@ -199,6 +199,10 @@ namespace JalraLia.NET.Common.View
 
         protected override void SVGElementNameChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
+            // The element left behind gets its initial brush back, and the flag is cleared with it.
+            if (_isRecolored && _initialBrush != null && e.OldValue is string oldName)
+                SVGDrawingImage?.GetItemByName(oldName)?.ChangeColor(_initialBrush, IsRecolorFill, IsRecolorStroke, true);
+            IsRecolored = false;
             SetStates();
             base.SVGElementNameChanged(d, e);
         }
@@ -252,8 +256,10 @@ namespace JalraLia.NET.Common.View
                     return;
             }
 
-            // Assumes the element exists; a missing name gives null here.
+            // A name that is not in the drawing gives null, and nothing is recoloured.
             var recolorItem = this.SVGDrawingImage.GetItemByName(SVGElementName);
+            if (recolorItem == null)
+                return;
 
             if (HighlightBrush is SolidColorBrush)
             {

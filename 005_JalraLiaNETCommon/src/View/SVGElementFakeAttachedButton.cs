@@ -128,20 +128,29 @@ namespace JalraLia.NET.Common.View
             MouseEnter += OnMouseEnter;
             MouseLeave += OnMouseLeave;
             Loaded += OnLoaded;
+            Unloaded += OnUnloaded;
         }
 
         #region EventHandlers
         private void OnLoaded(object sender, RoutedEventArgs routedEventArgs)
         {
+            // The container is listened to while the button is in the tree, and it may be unset.
+            if (SVGContainer != null)
+                SVGContainer.OnSVGRendered += SVGOnOnSVGRendered;
             if (!_isFirstInited)
             {
                 _isFirstInited = true;
-                SVGContainer.OnSVGRendered += SVGOnOnSVGRendered;
 
                 SetStates(true);
             }
             else
                 RestoreInitialColor(true);
+        }
+
+        private void OnUnloaded(object sender, RoutedEventArgs routedEventArgs)
+        {
+            if (SVGContainer != null)
+                SVGContainer.OnSVGRendered -= SVGOnOnSVGRendered;
         }
 
         private void SVGOnOnSVGRendered(object sender, EventArgs eventArgs)

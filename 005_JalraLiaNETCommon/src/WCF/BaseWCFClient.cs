@@ -35,10 +35,14 @@ namespace JalraLia.NET.Common.WCF
 					{
 						if (pipeProxy != null)
 						{
-							// Only Closed channels are disposed. Faulted ones are just dropped.
+							// Closed channels are disposed; faulted ones are aborted, which releases them.
 							if (CommunicationChannel.State == CommunicationState.Closed)
 							{
 								CommunicationChannel.Dispose();
+							}
+							else
+							{
+								CommunicationChannel.Abort();
 							}
 							pipeProxy = default(TInterface);
 						}

@@ -76,7 +76,7 @@ namespace JalraLia.NET.Common.WCF
 			{
 				// An existing mutex with this name counts as a running helper. Nothing is started
 				// and IsServiceLaunched is left as it is.
-				Mutex OurHelperMutex = Mutex.OpenExisting(HelperApplicationMutex);
+				using Mutex OurHelperMutex = Mutex.OpenExisting(HelperApplicationMutex);
 				Tracer.TraceWrite("Mutex is opened so we consider our Helper is running");
 				return true;
 			}
@@ -92,7 +92,8 @@ namespace JalraLia.NET.Common.WCF
 					// True here only means a launch was attempted, and the helper may not be
 					// listening yet. Callers follow with Ping, whose retries give it time to
 					// start.
-					IsServiceLaunched = process.Start();
+					using Process helperProcess = process;
+					IsServiceLaunched = helperProcess.Start();
 					return true;
 				}
 				catch (Exception exInside)
@@ -121,7 +122,7 @@ namespace JalraLia.NET.Common.WCF
 			Tracer.TraceWrite("HelperMutex: " + HelperApplicationMutex);
 			try
 			{
-				Mutex OurHelperMutex = Mutex.OpenExisting(HelperApplicationMutex);
+				using Mutex OurHelperMutex = Mutex.OpenExisting(HelperApplicationMutex);
 				Tracer.TraceWrite("Mutex is opened so we consider our Helper is running");
 				return true;
 			}

@@ -79,12 +79,12 @@ namespace JalraLia.NET.Common.WCF
 				wcfThread.Start();
 				Tracer.TraceWrite("Starting WCFService Host Wrapper");
 
-				// The hidden window runs on its own STA thread; Join blocks startup until that
-				// thread's CreateWindow returns.
+				// The hidden window runs on its own STA thread with its own message loop; the thread
+				// is a background one, so it ends with the process.
 				Thread thread = new Thread(CreateWindow);
 				thread.SetApartmentState(ApartmentState.STA);
+				thread.IsBackground = true;
 				thread.Start();
-				thread.Join();
 			}
 			else
 			{
@@ -103,6 +103,7 @@ namespace JalraLia.NET.Common.WCF
 				Top = 999999
 			};
 			wnd.Show();
+			System.Windows.Threading.Dispatcher.Run();
 		}
 
 		private void Application_SessionEnding(object sender, SessionEndingCancelEventArgs e)

@@ -12,9 +12,10 @@ namespace DotNetWrapper.Utility
             try
             {
                 ServicePointManager.Expect100Continue = true;
-                // Adds TLS to the protocols already enabled rather than replacing them. A failure
-                // to set these process-wide options is swallowed so the request is still built.
-                ServicePointManager.SecurityProtocol |= SecurityProtocolType.Tls;
+                // Adds TLS 1.2 to the protocols already enabled rather than replacing them. A
+                // failure to set these process-wide options is swallowed so the request is still
+                // built.
+                ServicePointManager.SecurityProtocol |= SecurityProtocolType.Tls12;
             }
             catch (Exception)
             {

@@ -57,10 +57,11 @@ namespace JalraLia.NET.Common.Utils.Network
             // Raised on the calling thread before the scan thread starts.
             OnRefreshStarted?.Invoke();
 
-            // The scan runs on its own thread so the caller doesn't block. Any exception, such as
-            // from an IPv6 gateway with no dots, ends the remaining scan silently.
+            // The scan runs on its own thread so the caller doesn't block. A gateway that is no
+            // IPv4 address is skipped; any other exception ends the remaining scan silently.
             Thread refresher = new Thread(() =>
             {
+                int sent = 0;
                 try
                 {
                     // Fetch Gateway Address from local host
@@ -68,16 +69,22 @@ namespace JalraLia.NET.Common.Utils.Network
                     {
                         //send a ping to every address in the gateway's subnet
                         string[] array = gateway.Split('.');
+                        if (array.Length != 4)
+                            continue;
                         for (int i = 2; i < 255; i++)
                         {
                             string host = array[0] + "." + array[1] + "." + array[2] + "." + i;
                             Ping(host, 1000);
+                            sent++;
                         }
                     }
                 }
                 catch (Exception)
                 {
                 }
+                // With no ping sent no reply finishes the refresh, so it is finished here.
+                if (sent == 0)
+                    ThreadHelper.ExecuteInMainDispatcher(() => OnRefreshFinished?.Invoke(), true);
             });
             refresher.Start();
         }
@@ -144,6 +151,7 @@ namespace JalraLia.NET.Common.Utils.Network
                 lock (_pings)
                 {
                     _pings.Remove((Ping)sender);
+                    ((Ping)sender).Dispose();
                     if (_pings.Count == 0)
                     {
                         OnRefreshFinished?.Invoke();
@@ -214,7 +222,7 @@ namespace JalraLia.NET.Common.Utils.Network
             {
                 return "OWN Machine";
             }
-            Process pProcess = new Process();
+            using Process pProcess = new Process();
 
             // Use the Windows arp command to get it, ugly hack
             pProcess.StartInfo.FileName = "arp";
@@ -226,6 +234,7 @@ namespace JalraLia.NET.Common.Utils.Network
             pProcess.StartInfo.CreateNoWindow = true;
             pProcess.Start();
             string strOutput = pProcess.StandardOutput.ReadToEnd();
+            pProcess.WaitForExit();
             // In Windows arp output the interface header "Interface: x --- 0xb" yields pieces 0–2.
             // The hardware address "aa-bb-cc-dd-ee-ff" then spans piece 3 (ending "aa") through
             // piece 8 (starting "ff").

@@ -83,9 +83,10 @@ namespace JalraLia.NET.Common.Utils.RadioGroupScope
     {
         public UniqueNameExtension()
         {
-            // The name is fixed per extension instance. It is 32 hex digits with no hyphens, and
-            // repeated ProvideValue calls on the same instance return the same name.
-            _name = Guid.NewGuid().ToString("N");
+            // The name is fixed per extension instance. It is an underscore, so that it is a valid
+            // element name, and 32 hex digits with no hyphens; repeated ProvideValue calls on the
+            // same instance return the same name.
+            _name = "_" + Guid.NewGuid().ToString("N");
         }
 
         public override object ProvideValue(IServiceProvider serviceProvider)

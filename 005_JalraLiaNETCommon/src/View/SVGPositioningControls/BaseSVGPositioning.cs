@@ -86,9 +86,18 @@ namespace JalraLia.NET.Common.View.SVGPositioningControls
             if (!(d as BaseSVGPositioning is BaseSVGPositioning zis))
                 return;
 
-            // AttachToSVGElement requires AttachedImage.IsLoaded, so attaching is tried again once
-            // the image finishes loading.
-            zis.AttachedImage.Loaded += (sender, args) => { zis.AttachToSVGElement(); };
+            // AttachToSVGElement requires AttachedImage.IsLoaded, so attaching is tried now and
+            // again once the image finishes loading; the image replaced no longer calls back.
+            if (e.OldValue is Image oldImage)
+                oldImage.Loaded -= zis.OnAttachedImageLoaded;
+            if (zis.AttachedImage != null)
+                zis.AttachedImage.Loaded += zis.OnAttachedImageLoaded;
+            zis.AttachToSVGElement();
+        }
+
+        private void OnAttachedImageLoaded(object sender, RoutedEventArgs args)
+        {
+            AttachToSVGElement();
         }
         #endregion AttachedImage
 

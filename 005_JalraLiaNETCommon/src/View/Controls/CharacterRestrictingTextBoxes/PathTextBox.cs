@@ -43,7 +43,7 @@ namespace JalraLia.NET.Common.View.Controls.CharacterRestrictingTextBoxes
         /// </summary>
         private static void AdditionalRestrictedSymbolsChanged(DependencyObject dependencyObject,
             DependencyPropertyChangedEventArgs args) =>
-            ((PathTextBox)dependencyObject).RestrictedSymbols += args.NewValue.ToString();
+            ((PathTextBox)dependencyObject).RestrictedSymbols += (string)args.NewValue;
 
         public static readonly DependencyProperty AdditionalRestrictedSymbolsProperty =
             DependencyProperty.Register("AdditionalRestrictedSymbols", typeof(string), typeof(PathTextBox),
@@ -90,7 +90,7 @@ namespace JalraLia.NET.Common.View.Controls.CharacterRestrictingTextBoxes
                 {
                     var position = (int)nullablePposition;
                     // ':' only in second position
-                    if (c == ':' && Text.Length > 2 && position != 1)
+                    if (c == ':' && position != 1)
                         return false;
 
                     // do not allow double slashes "\\"

@@ -17,7 +17,7 @@ namespace JalraLia.NET.Common.View.Controls.CharacterRestrictingTextBoxes
         }
 
         public static readonly DependencyProperty RestrictionProperty =
-            DependencyProperty.Register("Restriction", typeof(Restriction), typeof(RestrictionModeTextBox),
+            DependencyProperty.Register("RestrictionMode", typeof(Restriction), typeof(RestrictionModeTextBox),
                 new PropertyMetadata(Restriction.Undefined));
 
         public Restriction RestrictionMode
