@@ -313,10 +313,16 @@ namespace DTClient.MainWindow
                                     }
                                 }
                                 catch (Exception) { }
-                                // This runs on the background thread, outside the try/catch for
-                                // COMException below, so a service failure here does not reach
-                                // OnServiceStopped.
-                                BaseDSServiceApp.networkDeviceManager.DiscoverDevice(ip, port);
+                                // This runs on the background thread, outside the try/catch
+                                // below, so a service failure is caught here.
+                                try
+                                {
+                                    BaseDSServiceApp.networkDeviceManager.DiscoverDevice(ip, port);
+                                }
+                                catch (COMException)
+                                {
+                                    BaseDSServiceApp.OnServiceStopped();
+                                }
                             }).Start();
                         }
                         else
