@@ -117,9 +117,12 @@ namespace JalraLia.NET.Common.Logging
 				var processLogman = CreateLogmanProcess("stop " + QuoteArgument(Name) + " -ets");
 				
 				exitCode = RunLogmanProcess(processLogman);
-				// The autosession is deleted only after a clean stop; if the stop fails, the
+				// The autosession is deleted after a clean stop, and also when the session is not
+				// found or not running (no boot since Start); after any other failure the
 				// autosession remains and will start again at the next boot.
-				if (IsBootLogging && exitCode == 0)
+				if (IsBootLogging && (exitCode == 0 ||
+					exitCode == (int)LogmanExitCode.DataCollectorSetNotRunning ||
+					exitCode == (int)LogmanExitCode.DataCollectorSetNotFound))
 				{
 					processLogman = CreateLogmanProcess("delete " + QuoteArgument("autosession\\" + Name));
 					exitCode = RunLogmanProcess(processLogman);
