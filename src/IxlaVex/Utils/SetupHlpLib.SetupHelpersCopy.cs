@@ -38,7 +38,7 @@ namespace IxlaVex.Utils
 
         private static string _driverBusName = "dtlitescsibus";
 
-        private const SupportedFileType LastSupportedFileType = (SupportedFileType)29;
+        private const SupportedFileType LastSupportedFileType = SupportedFileType.sftUIF;
 
         public static void SetFolderFullAccess(string path)
         {
