@@ -96,7 +96,6 @@ namespace IxlaVex.Utils
                 {
                     cb = Marshal.SizeOf(si)
                 };
-                PROCESS_INFORMATION ProcessInfo = new PROCESS_INFORMATION();
 
                 NativeMethod.CreateProcessWithTokenW(shellProcessToken,
                          LogonFlags.WithProfile,
