@@ -312,25 +312,25 @@ namespace IxlaVex.Utils
             }
 
             FileAssociationManager.SetInstallPath(folder);
-            var tmp1 = associations;
-            var tmp2 = "";
-            bool tmp3;
-            SupportedFileType tmp4;
-            while (GetNextAssoc(ref tmp1, out tmp2, out tmp3))
+            var remaining = associations;
+            var ext = "";
+            bool isChecked;
+            SupportedFileType fileType;
+            while (GetNextAssoc(ref remaining, out ext, out isChecked))
             {
                 // Extensions that FileAssociationManager does not recognise are skipped, not
                 // treated as errors.
-                if (!FileAssociationManager.ToFileType(tmp2, out tmp4))
+                if (!FileAssociationManager.ToFileType(ext, out fileType))
                 {
                     continue;
                 }
-                if (tmp3)
+                if (isChecked)
                 {
-                    FileAssociationManager.SetNewFileAssociation(tmp4);
+                    FileAssociationManager.SetNewFileAssociation(fileType);
                 }
                 else
                 {
-                    FileAssociationManager.SetOldFileAssociation(tmp4);
+                    FileAssociationManager.SetOldFileAssociation(fileType);
                 }
             }
 
@@ -347,19 +347,19 @@ namespace IxlaVex.Utils
             var assocStr = new StringBuilder();
             // The bound is inclusive. APE and FLAC are skipped here and in RemoveFileAssociations,
             // so neither is ever reported or reset.
-            for (var tmp = SupportedFileType.sftMDS; tmp <= LastSupportedFileType; tmp++)
+            for (var fileType = SupportedFileType.sftMDS; fileType <= LastSupportedFileType; fileType++)
             {
-                if (tmp == SupportedFileType.sftAPE || tmp == SupportedFileType.sftFLAC)
+                if (fileType == SupportedFileType.sftAPE || fileType == SupportedFileType.sftFLAC)
                 {
                     continue;
                 }
-                string str1;
-                if (FileAssociationManager.ToString(tmp, out str1))
+                string ext;
+                if (FileAssociationManager.ToString(fileType, out ext))
                 {
-                    string tmp5 = FileAssociationManager.IsFileTypeAssociated(tmp) ? "1" : "0";
+                    string assoc = FileAssociationManager.IsFileTypeAssociated(fileType) ? "1" : "0";
                     // Each entry is "ext:flag," and the trailing comma is trimmed below. An
                     // example is "mds:1,iso:0".
-                    assocStr.AppendFormat("{0}:{1},", str1, tmp5);
+                    assocStr.AppendFormat("{0}:{1},", ext, assoc);
                 }
             }
             
@@ -368,17 +368,17 @@ namespace IxlaVex.Utils
             if (assocStr.ToString().IndexOf(":1", StringComparison.Ordinal) == -1)
             {
                 assocStr.Clear();
-                for (var tmp2 = SupportedFileType.sftMDS; tmp2 <= LastSupportedFileType; tmp2++)
+                for (var fileType = SupportedFileType.sftMDS; fileType <= LastSupportedFileType; fileType++)
                 {
-                    if (tmp2 == SupportedFileType.sftAPE || tmp2 == SupportedFileType.sftFLAC)
+                    if (fileType == SupportedFileType.sftAPE || fileType == SupportedFileType.sftFLAC)
                     {
                         continue;
                     }
-                    string str2;
-                    if (FileAssociationManager.ToString(tmp2, out str2))
+                    string ext;
+                    if (FileAssociationManager.ToString(fileType, out ext))
                     {
-                        string assoc = FileAssociationManager.IsSavedDTAssoc(str2) ? "1" : "0";
-                        assocStr.AppendFormat("{0}:{1},", str2, assoc);
+                        string assoc = FileAssociationManager.IsSavedDTAssoc(ext) ? "1" : "0";
+                        assocStr.AppendFormat("{0}:{1},", ext, assoc);
                     }
                 }
             }
@@ -393,11 +393,11 @@ namespace IxlaVex.Utils
 
         public static void RemoveFileAssociations()
         {
-            for (var tmp = SupportedFileType.sftMDS; tmp <= LastSupportedFileType; tmp++)
+            for (var fileType = SupportedFileType.sftMDS; fileType <= LastSupportedFileType; fileType++)
             {
-                if (tmp != SupportedFileType.sftAPE && tmp != SupportedFileType.sftFLAC)
+                if (fileType != SupportedFileType.sftAPE && fileType != SupportedFileType.sftFLAC)
                 {
-                    FileAssociationManager.SetOldFileAssociation(tmp);
+                    FileAssociationManager.SetOldFileAssociation(fileType);
                 }
             }
 
