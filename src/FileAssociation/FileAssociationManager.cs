@@ -261,7 +261,7 @@ namespace FileAssociation
 			bool isOurApp = false;
 			try
 			{
-				using (RegistryKey offerAssociationsKey = Registry.CurrentUser.OpenSubKey(checkKey))
+				using (RegistryKey fileExtKey = Registry.CurrentUser.OpenSubKey(checkKey))
 				{
 					if (IsWindowsVistaOrLater())
 					{
@@ -277,13 +277,13 @@ namespace FileAssociation
 						checkKey += @"\UserChoice";
 					}
 
-					using (RegistryKey isofileassoc = Registry.CurrentUser.OpenSubKey(checkKey))
+					using (RegistryKey choiceKey = Registry.CurrentUser.OpenSubKey(checkKey))
 					{
-						if (isofileassoc != null)
+						if (choiceKey != null)
 						{
 							// Inside this branch, the UserChoice Progid decides the result and
 							// replaces what OpenWithProgids set.
-							string progId = isofileassoc.GetValue("Progid")?.ToString();
+							string progId = choiceKey.GetValue("Progid")?.ToString();
 							if (progId != null)
 							{
 								isOurApp = progId == FILE_ASSOCIATION_PROG_ID;
@@ -294,7 +294,7 @@ namespace FileAssociation
 									isOurApp = !String.IsNullOrEmpty(progId) && progId != FILE_ASSOCIATION_PROG_ID;
 								}
 							}
-							else if (!IsWindowsVistaOrLater() && !ourApplication && isofileassoc.GetValue("Application") != null)
+							else if (!IsWindowsVistaOrLater() && !ourApplication && choiceKey.GetValue("Application") != null)
 							{
 								isOurApp = true;
 							}
