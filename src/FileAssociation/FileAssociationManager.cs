@@ -187,8 +187,7 @@ namespace FileAssociation
 			outString = String.Empty;
 
 			string res;
-			bool opt = SupportedFileExt.TryGetValue(fileType, out res);
-			if (opt)
+			if (SupportedFileExt.TryGetValue(fileType, out res))
 			{
 				outString = res;
 				return true;
