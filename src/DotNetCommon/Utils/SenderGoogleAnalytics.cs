@@ -99,7 +99,7 @@ namespace DotNetCommon.Utils
                 // Ticks are 100 ns, so dividing by 10000 gives milliseconds. A screen reported
                 // within 500 ms of the previous one is dropped, e.g. at 1000 ms and then 1400 ms
                 // only the first is sent.
-                var currentTime = DateTime.Now.Ticks / 10000;
+                var currentTime = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
                 if (currentTime - lastScreenSend < 500)
                 {
                     //Ignore cases when several screens are opened at the same time (e.g., opening notification center opens UUC)
