@@ -78,7 +78,7 @@ namespace ToastNotificationControl.ViewModels
             switch (pageType)
             {
                 case PageType.Auth: CurrentPage = new AuthPage(); break;
-                case PageType.Preparing: CurrentPage = CreatePrepearingPage(); break;
+                case PageType.Preparing: CurrentPage = CreatePreparingPage(); break;
                 case PageType.Progress: CurrentPage = CreateProgressPage(); break;
                 default: CurrentPage = CreateFinishPage(repeat); break;
             }
@@ -92,7 +92,7 @@ namespace ToastNotificationControl.ViewModels
             return repeat ? CurrentPage : new FinishPage();
         }
 
-        protected virtual UserControl CreatePrepearingPage()
+        protected virtual UserControl CreatePreparingPage()
         {
             return new PreparingPage();
         }

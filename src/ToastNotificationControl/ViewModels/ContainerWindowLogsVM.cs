@@ -31,7 +31,7 @@ namespace ToastNotificationControl.ViewModels
             return new FinishPageLogs();
         }
 
-        protected override UserControl CreatePrepearingPage()
+        protected override UserControl CreatePreparingPage()
         {
             return new PreparingPageLogs();
         }
