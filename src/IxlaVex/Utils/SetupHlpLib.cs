@@ -13,7 +13,7 @@ namespace IxlaVex.Utils
     /// </summary>
     static class SetupHlpLib
     {
-        public static string ResourceDictionary { get; set; }
+        public static string ResourceDirectory { get; set; }
         public static IntPtr setupHlpLib;
         public static IntPtr sptdlib;
 
@@ -75,7 +75,7 @@ namespace IxlaVex.Utils
         public static bool Init(string folder, string langfolder)
         {
             string prevFolder = System.IO.Directory.GetCurrentDirectory();
-            ResourceDictionary = folder;
+            ResourceDirectory = folder;
             // The current directory is switched to the helper folder while loading, so
             // dependencies loaded by relative name can be found there. It is restored before the
             // failure check, so a failed load also leaves the directory unchanged.

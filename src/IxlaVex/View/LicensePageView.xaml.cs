@@ -14,7 +14,7 @@ namespace IxlaVex.View
 			InitializeComponent();
 			Loaded += (s, e) =>
 			{
-				string path = Path.Combine(SetupHlpLib.ResourceDictionary ?? "", "License.txt");
+				string path = Path.Combine(SetupHlpLib.ResourceDirectory ?? "", "License.txt");
 				if (File.Exists(path)) licenseTextBox.Text = File.ReadAllText(path);
 			};
 		}
