@@ -77,13 +77,13 @@ namespace JalraLia.NET.Common.Utils
             if (string.IsNullOrEmpty(new_text))
                 return;
 
-            bool is_bold = false;
+            bool has_tags = false;
             text_block.Inlines.Clear();
 
             var position = new_text.IndexOf("<b>");
             while (position != -1)
             {
-                is_bold = true;
+                has_tags = true;
                 text_block.Inlines.Add(new Run(new_text.Substring(0, position)));
                 // Skips the 3 characters of "<b>". A missing "</b>" makes end -1, and Substring
                 // then throws.
@@ -101,7 +101,7 @@ namespace JalraLia.NET.Common.Utils
             position = new_text.IndexOf("<a href");
             while (position != -1)
             {
-                is_bold = true;
+                has_tags = true;
                 text_block.Inlines.Add(new Run(new_text.Substring(0, position)));
                 // Skips 9 characters, the length of `<a href="`. For example `<a href="u">t</a>`
                 // gives the uri "u" and the text "t".
@@ -126,7 +126,7 @@ namespace JalraLia.NET.Common.Utils
             position = new_text.IndexOf("<font color");
             while (position != -1)
             {
-                is_bold = true;
+                has_tags = true;
                 text_block.Inlines.Add(new Run(new_text.Substring(0, position)));
                 // Skips 13 characters, the length of `<font color="`. An empty colour becomes
                 // fully transparent black.
@@ -156,7 +156,7 @@ namespace JalraLia.NET.Common.Utils
 
             // Without any tag the inlines are cleared again and the whole text goes in as one
             // plain Run.
-            if (!is_bold)
+            if (!has_tags)
                 text_block.Inlines.Clear();
 
             text_block.Inlines.Add(new Run(new_text));
@@ -186,9 +186,9 @@ namespace JalraLia.NET.Common.Utils
         private static void OnCommandChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var block = d as TextBlock;
-            var new_text = e.NewValue as ICommand;
+            var new_command = e.NewValue as ICommand;
             _registeredCommands.Remove(block);
-            _registeredCommands.Add(block, new_text);
+            _registeredCommands.Add(block, new_command);
         }
 
         private static void OnUrlClick(object sender, RoutedEventArgs e)
