@@ -161,8 +161,8 @@ namespace JalraLia.NET.Common.Utils
             string itemPart = email.Substring(0, atPos);
             // The text is lowercased first, so the allowed sets only need lowercase letters.
             itemPart = itemPart.ToLower();
-            const string ACCEPTED_REYULAR_ITEM_CHARS = "0123456789abcdefghijklmnopqrstuvwxyz!#$%&'*+-/=?^_`{|}~.";
-            if (FindFirstNotOf(itemPart, ACCEPTED_REYULAR_ITEM_CHARS) != null)
+            const string ACCEPTED_REGULAR_ITEM_CHARS = "0123456789abcdefghijklmnopqrstuvwxyz!#$%&'*+-/=?^_`{|}~.";
+            if (FindFirstNotOf(itemPart, ACCEPTED_REGULAR_ITEM_CHARS) != null)
                 return false;
 
             // In the local part a dot may not come first or last, and two dots may not stand
