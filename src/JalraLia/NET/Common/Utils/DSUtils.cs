@@ -548,7 +548,7 @@ namespace JalraLia.NET.Common.Utils
         {
             // When controlled folder access is on, the localized text replaces the caller's
             // message.
-            if (RegistryHelper.GetWinDefenderControlledForlder())
+            if (RegistryHelper.GetWinDefenderControlledFolder())
             {
                 DTMessageBox.Show(DTLocalization.GetString(6654), MessageBoxButton.OK, MessageBoxImage.Error);
             }

@@ -291,7 +291,7 @@ namespace JalraLia.NET.Common.Utils
             }
         }
 
-        public static bool GetWinDefenderControlledForlder()
+        public static bool GetWinDefenderControlledFolder()
         {
             try
             {
