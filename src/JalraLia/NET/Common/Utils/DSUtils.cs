@@ -569,10 +569,10 @@ namespace JalraLia.NET.Common.Utils
             // trailing dots are not checked here.
             if (String.IsNullOrEmpty(filename))
                 return false;
-            string neworics = "/\\:*?\"<>|";
-            for (int i = 0; i < neworics.Length; i++)
+            string invalidChars = "/\\:*?\"<>|";
+            for (int i = 0; i < invalidChars.Length; i++)
             {
-                if (filename.Contains(neworics.ElementAt(i)))
+                if (filename.Contains(invalidChars.ElementAt(i)))
                     return false;
             }
             return true;
@@ -1102,8 +1102,8 @@ namespace JalraLia.NET.Common.Utils
         {
             // Removing readonly attribute
             // because of this no exception 
-            foreach (var sdriinfo in di.GetDirectories())
-                RemoveReadOnlyFlag(sdriinfo);
+            foreach (var subDirInfo in di.GetDirectories())
+                RemoveReadOnlyFlag(subDirInfo);
 
             foreach (var fileInfo in di.GetFiles())
                 fileInfo.Attributes = FileAttributes.Normal;
