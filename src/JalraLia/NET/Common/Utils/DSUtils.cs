@@ -1145,8 +1145,7 @@ namespace JalraLia.NET.Common.Utils
                 BindingFlags.NonPublic | BindingFlags.Static).
                 GetValue(null, null);
             // 96 DPI is the 100% scale. For example, 144 DPI gives 1.5.
-            double res = valueI / 96.0;
-            return res;
+            return valueI / 96.0;
         }
 
         public static ulong GetUlongFromWMPayload(WindowMessageEvent payload)

@@ -98,10 +98,9 @@ namespace JalraLia.NET.Common.WCF
 			{
 				try
 				{
-					TInterface PipeProxy1 = PipeProxy;
 					// A false reply is returned at once. Only exceptions lead to retries: up to 5
 					// tries 1 s apart, so about 5 s before false.
-					return PipeProxy1.Ping();
+					return PipeProxy.Ping();
 				}
 				catch (Exception ex)
 				{
