@@ -21,7 +21,7 @@ namespace JalraLia.NET.Common.Utils
         {
             foreach (var itemFrom in from)
             {
-                var itemTo = (object) to.Cast<object>().FirstOrDefault(i => i.Equals(itemFrom));
+                var itemTo = to.Cast<object>().FirstOrDefault(i => i.Equals(itemFrom));
                 if (itemTo != null)
                 {
                     CompareAndChangeValuesRuntimeType(itemTo, itemFrom);

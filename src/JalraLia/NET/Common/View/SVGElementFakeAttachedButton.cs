@@ -41,7 +41,7 @@ namespace JalraLia.NET.Common.View
         {
             // Setting the brush to null paints nothing; the last applied colour stays until the
             // next restore.
-            if (!(d as SVGElementFakeAttachedButton is SVGElementFakeAttachedButton zis) || zis.RecolorBrush == null)
+            if (!(d is SVGElementFakeAttachedButton zis) || zis.RecolorBrush == null)
                 return;
 
             // A new RecolorBrush becomes the remembered initial brush and is painted at once, so
@@ -55,7 +55,7 @@ namespace JalraLia.NET.Common.View
 
         private static void HighlightBrushCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (!(d as SVGElementFakeAttachedButton is SVGElementFakeAttachedButton zis) || zis.HighlightBrush == null)
+            if (!(d is SVGElementFakeAttachedButton zis) || zis.HighlightBrush == null)
                 return;
 
             // With resetInitial false, SetStates changes nothing; the new highlight brush is only

@@ -20,7 +20,7 @@ namespace JalraLia.NET.Common.View.SVGPositioningControls
 
         private static void SVGElementNameChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (!(d as BaseSVGPositioning is BaseSVGPositioning zis))
+            if (!(d is BaseSVGPositioning zis))
                 return;
 
             zis.SVGElementNameChanged(d, e);
@@ -62,7 +62,7 @@ namespace JalraLia.NET.Common.View.SVGPositioningControls
         /// </summary>
         private static void SVGDrawingImageChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (!(d as BaseSVGPositioning is BaseSVGPositioning zis))
+            if (!(d is BaseSVGPositioning zis))
                 return;
 
             zis.AttachToSVGElement();
@@ -83,7 +83,7 @@ namespace JalraLia.NET.Common.View.SVGPositioningControls
 
         private static void AttachedImageChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (!(d as BaseSVGPositioning is BaseSVGPositioning zis))
+            if (!(d is BaseSVGPositioning zis))
                 return;
 
             // AttachToSVGElement requires AttachedImage.IsLoaded, so attaching is tried now and
