@@ -95,17 +95,17 @@ namespace JalraLia.NET.Common.Utils
         /// <param name="from">The new values.</param>
         public static void CompareAndChangeValuesRuntimeType(object to, object from)
         {
-            var run = to.GetType();
+            var toType = to.GetType();
             var fromtype = from.GetType();
 
             // Objects of differing runtime types are left unchanged, with no error.
-            if (run == fromtype)
+            if (toType == fromtype)
             {
                 // The name is resolved as text, so renaming CompareAndChangeValues breaks this
                 // call at run time rather than at compile time. Invoking it with the runtime type
                 // reaches properties that exist only on the derived type.
                 typeof(ReflectionHelper).GetMethod("CompareAndChangeValues")
-                    .MakeGenericMethod(run)
+                    .MakeGenericMethod(toType)
                     .Invoke(null, new[] {to, from});
             }
         }

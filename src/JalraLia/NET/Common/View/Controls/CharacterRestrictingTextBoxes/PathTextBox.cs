@@ -78,17 +78,17 @@ namespace JalraLia.NET.Common.View.Controls.CharacterRestrictingTextBoxes
         /// A character the base class rejects is never allowed. The position rules below run only
         /// when a position is given.
         /// </summary>
-        protected override bool IsAllowed(char c, int? nullablePposition = null)
+        protected override bool IsAllowed(char c, int? nullablePosition = null)
         {
-            var isAllowed = base.IsAllowed(c, nullablePposition);
+            var isAllowed = base.IsAllowed(c, nullablePosition);
 
             if (isAllowed)
             {
                 // Without a position only the blacklist applies, so ':', a doubled '\' or a
                 // trailing '.' are not checked.
-                if (nullablePposition != null)
+                if (nullablePosition != null)
                 {
-                    var position = (int)nullablePposition;
+                    var position = (int)nullablePosition;
                     // ':' only in second position
                     if (c == ':' && position != 1)
                         return false;
@@ -98,7 +98,7 @@ namespace JalraLia.NET.Common.View.Controls.CharacterRestrictingTextBoxes
                         return false;
 
                     // do not allow a dot "." at the last position
-                    if (nullablePposition == Text.Length - 1 && c.Equals('.'))
+                    if (nullablePosition == Text.Length - 1 && c.Equals('.'))
                         return false;
                 }
             }
