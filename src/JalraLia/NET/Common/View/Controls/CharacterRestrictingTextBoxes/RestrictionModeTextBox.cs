@@ -16,14 +16,14 @@ namespace JalraLia.NET.Common.View.Controls.CharacterRestrictingTextBoxes
             Serial,
         }
 
-        public static readonly DependencyProperty RestrictionProperty =
+        public static readonly DependencyProperty RestrictionModeProperty =
             DependencyProperty.Register("RestrictionMode", typeof(Restriction), typeof(RestrictionModeTextBox),
                 new PropertyMetadata(Restriction.Undefined));
 
         public Restriction RestrictionMode
         {
-            get => (Restriction)GetValue(RestrictionProperty);
-            set => SetValue(RestrictionProperty, value);
+            get => (Restriction)GetValue(RestrictionModeProperty);
+            set => SetValue(RestrictionModeProperty, value);
         }
 
         protected override bool IsAllowed(Key k)
