@@ -186,7 +186,7 @@ namespace DTClient.MainWindow
             {
                 // Small or adaptive menus, and the first run, allow the narrower window: 806
                 // instead of 935.
-                return MenuSizeSmallOrAdaptive || AppInFirstRun ? 806 : 935;
+                return MenuSizeSmallOrAdaptive || AppInFirstRun ? DTLiteMainWindow.MAIN_WINDOW_MIN_WIDTH_SMALL : DTLiteMainWindow.MAIN_WINDOW_MIN_WIDTH;
             }
         }
         public double MinHeight
@@ -195,7 +195,7 @@ namespace DTClient.MainWindow
             {
                 // Only the small menu (setting value 0) and the first run allow the lower height:
                 // 728 instead of 760. Both sizes read setting value 3 when nothing is stored.
-                return MenuSizeSmall || AppInFirstRun ? 728 : 760;
+                return MenuSizeSmall || AppInFirstRun ? DTLiteMainWindow.MAIN_WINDOW_MIN_HEIGHT_SMALL : DTLiteMainWindow.MAIN_WINDOW_MIN_HEIGHT;
             }
         }
         public ICommand ShowHelpCommand

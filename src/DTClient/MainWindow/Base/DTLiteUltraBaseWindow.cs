@@ -21,8 +21,8 @@ namespace DTClient.MainWindow.Base
                 new Uri("/DTLite;component/MainWindow/Base/DTLiteUltraBaseWindowResources.xaml", UriKind.Relative)));
             SetResourceReference(BackgroundProperty, "MainBackgroundBrush");
             SetResourceReference(ForegroundProperty, "MainForegroundBrush");
-            Width = 954.0;
-            Height = 670.0;
+            Width = DTLiteMainWindow.MAIN_WINDOW_DEFAULT_WIDTH;
+            Height = DTLiteMainWindow.MAIN_WINDOW_DEFAULT_HEIGHT;
             WindowStartupLocation = WindowStartupLocation.CenterScreen;
             SetBinding(MinWidthProperty, new System.Windows.Data.Binding("MinWidth"));
             SetBinding(MinHeightProperty, new System.Windows.Data.Binding("MinHeight"));
