@@ -161,7 +161,7 @@ namespace DTClient.MainWindow
         {
             get
             {
-                MenuSize menuSize = (MenuSize)BaseApp.settings.GetInt("MenuSize", "Config", 3);
+                MenuSize menuSize = (MenuSize)BaseApp.settings.GetInt("MenuSize", "Config", (int)MenuSize.Adaptive);
                 return menuSize == MenuSize.Adaptive || menuSize == MenuSize.Small;
             }
         }
@@ -169,7 +169,7 @@ namespace DTClient.MainWindow
         {
             get
             {
-                return BaseApp.settings.GetInt("MenuSize", "Config", 3) == 0;
+                return BaseApp.settings.GetInt("MenuSize", "Config", (int)MenuSize.Adaptive) == (int)MenuSize.Small;
             }
         }
         /// <summary>

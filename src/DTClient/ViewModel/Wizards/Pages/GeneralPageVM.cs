@@ -75,7 +75,7 @@ namespace DTClient.ViewModel.Wizards.Pages
             IsDarkTheme = _isDarkThemeOld = ThemeManager.Instance.IsDarkTheme;
             // Light is always the opposite of dark at load.
             IsLightTheme = _isLightThemeOld = !IsDarkTheme;
-            int menuSize = DotNetCommon.BaseApp.settings.GetInt("MenuSize", "Config", 3);
+            int menuSize = DotNetCommon.BaseApp.settings.GetInt("MenuSize", "Config", (int)MenuSize.Adaptive);
             // If the stored MenuSize matches no item, FirstOrDefault yields null for both the
             // current and the old value. The default of 3 is compared against the MenuSize values
             // cast to int.
