@@ -64,7 +64,7 @@ namespace DTClient
         protected override void OnStartup(System.Windows.StartupEventArgs e)
         {
             // The theme is applied before base startup runs.
-            DTClient.Themes.ThemeManager.Instance.SetCurrentTheme(0);
+            DTClient.Themes.ThemeManager.Instance.SetCurrentTheme(DTClient.Themes.ThemeManager.ChangeAction.Startup);
             base.OnStartup(e);
         }
     }
