@@ -265,7 +265,7 @@ namespace DTClient.MainWindow
         private void EventAggregator_WritableRomSucceded(DTWizardBase Wizard, bool bCancelled, int result)
         {
             var romVm = (Wizard as WritebleROMWizard).WritableRomVM;
-            if (bCancelled == false && Convert.ToBoolean(romVm.ShouldAddImageToIC))
+            if (bCancelled == false && romVm.ShouldAddImageToIC)
             {
                 if (result == 0)
                 {
