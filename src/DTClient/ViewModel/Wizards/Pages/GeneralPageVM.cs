@@ -374,7 +374,7 @@ namespace DTClient.ViewModel.Wizards.Pages
                 DotNetCommon.Utils.EventAggregator.FireMenuSizeChanged(CurrentMenuSize.Value);
             }
 
-            // Compares against the stored mount type before line 588 overwrites it, so the event
+            // Compares against the stored mount type before it is overwritten below, so the event
             // reports only real changes.
             if (MountToExistingDevice != Convert.ToBoolean(DotNetCommon.BaseApp.settings.GetInt("MountType", "GuiNamespace", 0)))
                 DotNetCommon.Utils.SenderGoogleAnalytics.SendMessageEvent("OptionChanges", "Mount options", MountToExistingDevice ? "Mount to existing" : "Quick mount", 0);
@@ -415,7 +415,7 @@ namespace DTClient.ViewModel.Wizards.Pages
         /// <summary>
         /// Builds the language list from the engine. Labels are "native (internal)", or just the
         /// native name when both are equal. The active language is matched by internal name; with
-        /// no match, index 0 is selected. If the engine reports no languages, indexing at line 646
+        /// no match, index 0 is selected. If the engine reports no languages, indexing the empty list
         /// throws.
         /// </summary>
         private void CreateLanguagesCollection()
