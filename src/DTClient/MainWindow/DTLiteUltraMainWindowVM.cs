@@ -921,17 +921,17 @@ namespace DTClient.MainWindow
         {
             // Returns to the main page only if the closed device was the one being browsed and no
             // wizard is open.
-            bool shouldReturnToNewDrive = false;
+            bool shouldReturnToMainPage = false;
             if (NetDeviceListHost.Model.CurrentDeviceFilesVM != null)
             {
-                shouldReturnToNewDrive = NetDeviceListHost.Model.CurrentDeviceFilesVM.Device.Id == device.Id
+                shouldReturnToMainPage = NetDeviceListHost.Model.CurrentDeviceFilesVM.Device.Id == device.Id
                     && WizardHost.CurrentWizard == null;
             }
 
             // The tab closes before browsing finishes, so the view is gone even if the service
             // call fails.
             CloseNetDeviceFilesTab(device);
-            if (CurrentContent == NetDeviceListHost.View && shouldReturnToNewDrive)
+            if (CurrentContent == NetDeviceListHost.View && shouldReturnToMainPage)
             {
                 MainPageCatalogCommand.Execute(null);
             }
