@@ -58,7 +58,7 @@ namespace DTClient.ViewModel.ImageCatalog.Items
 
         #region Mount
         private RelayCommand<string> _mountSCSIImageFromSideBarCommand;
-        public RelayCommand<string> MountSCSIIImageFromSideBarCommand
+        public RelayCommand<string> MountSCSIImageFromSideBarCommand
         {
             get
             {
@@ -134,7 +134,7 @@ namespace DTClient.ViewModel.ImageCatalog.Items
         private void OnSelectedItemsChanged(object sender, NotifyCollectionChangedEventArgs args)
         {
             MountImageFromSideBarCommand.FireCanExecuteChanged();
-            MountSCSIIImageFromSideBarCommand.FireCanExecuteChanged();
+            MountSCSIImageFromSideBarCommand.FireCanExecuteChanged();
         }
 
         private void OnNameShortChanged(object sender, PropertyChangedEventArgs args)
