@@ -32,9 +32,9 @@ namespace DTClient.ViewModel.SecondaryWindows
         private RelayCommand _browseSource;
         public ICommand BrowseSourceCommand
         {
-            get { return _browseSource ?? (_browseSource = new RelayCommand(BrowsSource, BrowseSourceCanExecute)); }
+            get { return _browseSource ?? (_browseSource = new RelayCommand(BrowseSource, BrowseSourceCanExecute)); }
         }
-        private void BrowsSource()
+        private void BrowseSource()
         {
             OpenFileDialog dlg = new OpenFileDialog();
             // Filter shows only .png and .jpg files.

@@ -431,19 +431,19 @@ namespace DTClient.ViewModel.Wizards.Pages
             for (int i = 0; i < count; ++i)
             {
                 EngineLib.ILanguage lang = languageManager.GetLanguageByIdx(i);
-                string interalName = lang.GetName();
+                string internalName = lang.GetName();
                 string nativeName = lang.GetNativeName();
 
-                if (interalName == nativeName)//sami -> sami
+                if (internalName == nativeName)//sami -> sami
                 {
                     languages.Add(new DotNetCommon.ViewModel.Base.ViewModelItem<EngineLib.ILanguage>(nativeName, lang));
                 }
                 else
                 {
-                    languages.Add(new DotNetCommon.ViewModel.Base.ViewModelItem<EngineLib.ILanguage>(nativeName + " (" + interalName + ")", lang));
+                    languages.Add(new DotNetCommon.ViewModel.Base.ViewModelItem<EngineLib.ILanguage>(nativeName + " (" + internalName + ")", lang));
                 }
 
-                if (activeLanguageInternalName == interalName)
+                if (activeLanguageInternalName == internalName)
                 {
                     activeLanguageIndex = i;
                 }
