@@ -163,9 +163,9 @@ namespace DTClient.MainWindow
                     RegistryHelper.SetString("Config", "OfferDate", (l_NextOfferDate.ToUniversalTime() - new DateTime(1970, 1, 1)).TotalMilliseconds.ToString());
                     RegistryHelper.SetString("Config", "OfferProductVersion", BaseApp.m_ProductVersionString);
                     uint l_RegisterWindowMessage = BaseApp.RegisterWindowMessage("{0096367B-A96C-4803-91A0-733D59AB6220}");
-                    // 0xffff as the window handle broadcasts the registered message to all
+                    // HWND_BROADCAST as the window handle broadcasts the registered message to all
                     // top-level windows.
-                    BaseApp.PostMessage(new IntPtr(0xffff), l_RegisterWindowMessage, 0x1, 0);
+                    BaseApp.PostMessage(new IntPtr(BaseApp.HWND_BROADCAST), l_RegisterWindowMessage, 0x1, 0);
 
                     HardOffersPage licensePage = new HardOffersPage(boughtOffers);
                     MainGrid.Children.Add(licensePage);
